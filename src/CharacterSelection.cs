@@ -483,11 +483,15 @@ public class CharacterSelection : MonoBehaviour
             _playerAvatar.gameObject.SetActive(IsActive);
 
             _playerAvatar.Ready(IsReady);
+
+            CharacterSelection.Instance.CheckWarmupTimer();
         }
 
         public void SyncIsReady()
 		{
             _playerAvatar.Ready(IsReady);
+
+            CharacterSelection.Instance.CheckWarmupTimer();
         }
     }
 

@@ -1,4 +1,4 @@
-using RalnoVex.CustomGrid;
+using static RalnoVex.CustomGrid;
 using UnityEngine;
 
 /// <summary>

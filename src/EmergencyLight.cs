@@ -1,5 +1,4 @@
 using UnityEngine;
-using static CircularGravityForce;
 
 /// <summary>
 /// Pulsing, optionally rotating warning light whose lights and emission are driven every frame from

@@ -5,7 +5,6 @@ using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
-using RewiredConsts;
 using Cinemachine;
 
 /// <summary>

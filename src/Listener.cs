@@ -2,7 +2,6 @@ using RalnoVex;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
-using RewiredConsts;
 using TMPro;
 
 /// <summary>

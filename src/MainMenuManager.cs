@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using TMPro;
 using RalnoVex;
-using RalnoVex.ExtensionMethods;
 using Newtonsoft.Json;
 using Rewired;
 

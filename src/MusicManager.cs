@@ -1,4 +1,3 @@
-using Rewired.Integration.UnityUI;
 using UnityEngine;
 using UnityEngine.Playables;
 

@@ -118,7 +118,7 @@ public class PlayerSpawn : MonoBehaviour
         else
         {
            
-            if(DelayTimer._state == TimerState.Running)
+            if(DelayTimer._state == Timer.State.Running)
             {
                 if (GameCanvasManager.Instance != null) 
                 {

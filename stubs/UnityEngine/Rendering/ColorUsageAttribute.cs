@@ -1,0 +1,18 @@
+// Stand-in for the Unity engine (UnityEngine.ColorUsageAttribute): an inspector-only marker on colour fields.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class ColorUsageAttribute : Attribute
+    {
+        public readonly bool showAlpha;
+        public readonly bool hdr;
+
+        public ColorUsageAttribute(bool showAlpha, bool hdr)
+        {
+            this.showAlpha = showAlpha;
+            this.hdr = hdr;
+        }
+    }
+}
