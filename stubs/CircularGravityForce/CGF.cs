@@ -40,6 +40,9 @@ namespace CircularGravityForce
     public class CGF_AlignToForce : MonoBehaviour
     {
         public delegate void ApplyAlignToForceEvent(CGF cgf, Rigidbody rigid, Collider coll, Vector3 transPos);
+        // Raised by the force solver, which this stand-in leaves out.
+#pragma warning disable CS0067
         public static event ApplyAlignToForceEvent OnApplyAlignToForceEvent;
+#pragma warning restore CS0067
     }
 }

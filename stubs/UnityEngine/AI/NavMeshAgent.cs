@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.AI.NavMeshAgent): no navigation mesh; each frame it moves its transform straight toward the destination at speed.
+using System;
+
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
@@ -6,8 +8,8 @@ namespace UnityEngine.AI
         [SerializeField] private float m_Radius = 0.5f;
         [SerializeField] private float m_Speed = 3.5f;
 
-        private bool hasDestination;
-        private Vector3 target;
+        [NonSerialized] private bool hasDestination;
+        [NonSerialized] private Vector3 target;
 
         public float radius { get => m_Radius; set => m_Radius = value; }
         public float speed { get => m_Speed; set => m_Speed = value; }

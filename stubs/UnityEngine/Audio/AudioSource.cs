@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.AudioSource): plays nothing aloud; its time runs with the unscaled clock and it stops at the clip's end unless it loops.
+using System;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -12,8 +13,8 @@ namespace UnityEngine
         [SerializeField] private float m_SpatialBlend;
         [SerializeField] private AudioMixerGroup m_OutputAudioMixerGroup;
 
-        private bool playing;
-        private float playTime;
+        [NonSerialized] private bool playing;
+        [NonSerialized] private float playTime;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }

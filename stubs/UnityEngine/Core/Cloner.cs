@@ -82,6 +82,23 @@ namespace UnityEngine
             return go;
         }
 
+        /// As the engine's serializer does for a new component or asset: serialized lists, arrays, strings and
+        /// [Serializable] class fields of the game's types that are null get an empty value (a few levels deep).
+        internal static void FillDefaults(object target, int depth = 0)
+        {
+            Type type = target.GetType();
+            if (depth > 7 || type.Assembly == s_Stubs) return;
+            foreach (FieldInfo f in FieldsToCopy(type))
+            {
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType) continue;
+                Type t = f.FieldType;
+                object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+                    : t == typeof(object) || t.IsAbstract ? null : Activator.CreateInstance(t, true);
+                f.SetValue(target, v);
+                if (v != null && !IsList(t) && !t.IsArray && v.GetType() != typeof(string)) FillDefaults(v, depth + 1);
+            }
+        }
+
         #region Fields
         static void CopyFields(object source, object target, Type type, Dictionary<object, object> map)
         {

@@ -64,6 +64,7 @@ namespace UnityEngine
             s_ActiveScene = default;
             s_FixedAccumulator = 0;
             Errors.Clear();
+            ResetInput();
             Time.Reset();
         }
 

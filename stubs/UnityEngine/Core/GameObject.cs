@@ -74,6 +74,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
+            Cloner.FillDefaults(c);
             m_Components.Add(c);
             EngineHost.Refresh(c);
             return c;

@@ -11,6 +11,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Cloner.FillDefaults(so);
             EngineHost.s_Assets.Add(so);
             so.Wake();
             return so;

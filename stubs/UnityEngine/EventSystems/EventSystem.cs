@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.EventSystems.EventSystem): keeps the selected GameObject; current is the last enabled one.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -7,7 +8,7 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> systems = new List<EventSystem>();
 
-        private GameObject selected;
+        [NonSerialized] private GameObject selected;
 
         /// <summary>
         /// The last enabled EventSystem; one is made when the scene holds none.

@@ -41,11 +41,6 @@ namespace UnityEngine.Events
             return persistentCalls[index].target;
         }
 
-        public string GetPersistentMethodName(int index)
-        {
-            return persistentCalls[index].methodName;
-        }
-
         /// <summary>
         /// Calls each persistent listener whose target still lives: with its own argument if it has one,
         /// else with the event's argument if the method takes one, else with none.

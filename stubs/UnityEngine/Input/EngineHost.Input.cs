@@ -59,6 +59,16 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// Forgets keys, mouse and application requests; for EngineHost.Reset, since frame numbers start over.
+        /// </summary>
+        internal static void ResetInput()
+        {
+            Input.Clear();
+            QuitRequested = false;
+            OpenedUrls.Clear();
+        }
+
+        /// <summary>
         /// A pointer click on an active GameObject: OnPointerClick on each of its enabled click handlers
         /// (a Button invokes onClick, a Toggle flips isOn, when interactable).
         /// </summary>

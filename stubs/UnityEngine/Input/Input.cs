@@ -65,5 +65,12 @@ namespace UnityEngine
         {
             mouseAxes[axisName] = new Change { value = value, frame = Time.frameCount + 1 };
         }
+
+        internal static void Clear()
+        {
+            keys.Clear();
+            mouseAxes.Clear();
+            mousePosition = Vector3.zero;
+        }
     }
 }

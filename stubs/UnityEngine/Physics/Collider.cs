@@ -18,7 +18,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center;
-        public Vector3 size = new Vector3(1f, 1f, 1f);
+        public Vector3 size = Vector3.one;
 
         private Vector3 HalfExtents
         {

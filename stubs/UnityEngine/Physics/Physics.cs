@@ -16,15 +16,22 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Transform transform
+        {
+            get
+            {
+                if (collider == null)
+                    return null;
+                Rigidbody body = collider.attachedRigidbody;
+                return body != null ? body.transform : collider.transform;
+            }
+        }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = -1;
-
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         private static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
 

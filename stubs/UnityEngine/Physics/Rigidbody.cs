@@ -14,7 +14,6 @@ namespace UnityEngine
         public float drag;
         public float angularDrag = 0.05f;
         public bool isKinematic;
-        public bool useGravity = true;
 
         public bool IsSleeping()
         {
@@ -26,8 +25,6 @@ namespace UnityEngine
             if (isKinematic)
                 return;
             float dt = Time.fixedDeltaTime;
-            if (useGravity)
-                _velocity += Physics.gravity * dt;
             _velocity *= Mathf.Clamp01(1f - drag * dt);
             _angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
             transform.position += _velocity * dt;

@@ -1,12 +1,14 @@
 // Stand-in for the Unity engine (UnityEngine.Playables.PlayableDirector): time runs with the game clock while playing and holds at the asset's duration.
+using System;
+
 namespace UnityEngine.Playables
 {
     public class PlayableDirector : Behaviour
     {
         [SerializeField] private PlayableAsset m_PlayableAsset;
 
-        private bool playing;
-        private double playTime;
+        [NonSerialized] private bool playing;
+        [NonSerialized] private double playTime;
 
         public PlayableAsset playableAsset { get => m_PlayableAsset; set => m_PlayableAsset = value; }
         public double duration => m_PlayableAsset != null ? m_PlayableAsset.duration : 0.0;
@@ -26,7 +28,7 @@ namespace UnityEngine.Playables
         internal override void EngineUpdate()
         {
             if (playing)
-                playTime = System.Math.Min(playTime + Time.deltaTime, duration);
+                playTime = Math.Min(playTime + Time.deltaTime, duration);
         }
     }
 }
