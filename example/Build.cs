@@ -63,16 +63,6 @@ public static class Build
         return component;
     }
 
-    /// <summary>
-    /// A fresh component even when one of the type is already there.
-    /// </summary>
-    public static T AddAnother<T>(GameObject go) where T : Component
-    {
-        T component = go.AddComponent<T>();
-        Defaults(component);
-        return component;
-    }
-
     public static T Asset<T>(string name) where T : ScriptableObject
     {
         T asset = ScriptableObject.CreateInstance<T>();
@@ -153,7 +143,7 @@ public static class Build
                 continue;
             foreach (FieldInfo field in t.GetFields(Fields))
             {
-                if (field.IsLiteral || field.IsInitOnly || field.IsNotSerialized)
+                if (field.IsLiteral || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false))
                     continue;
                 if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
                     continue;
@@ -194,7 +184,7 @@ public static class Build
 
     static bool IsNested(Type type)
     {
-        return type != null && type.IsClass && !type.IsAbstract && type.IsSerializable && type != typeof(string)
+        return type != null && type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && type != typeof(string)
             && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
             && type.Assembly != typeof(object).Assembly;
     }

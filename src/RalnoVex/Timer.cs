@@ -4,11 +4,11 @@ using UnityEngine.Events;
 namespace RalnoVex
 {
     /// <summary>
-    /// Counts countdown up by the frame time (scaled unless UnscaledTime) while Running and fires OnTimer when it
-    /// reaches Time. With Repeat the count wraps and keeps running; otherwise it rewinds to 0 and
-    /// the timer turns Off, so the next StartTimer counts the full Time again. Setting _state to
-    /// On starts it on its next Update as StartTimer would. A Time of 0 or less never fires, so a
-    /// pooled object with no life time set is not despawned.
+    /// Counts countdown up by the frame time (scaled unless UnscaledTime) while Running and fires
+    /// OnTimer when it reaches Time. With Repeat the count wraps and keeps running; otherwise it
+    /// rewinds to 0 and the timer turns Off, so the next StartTimer counts the full Time again.
+    /// Setting _state to On starts it on its next Update as StartTimer would. A Time of 0 or less
+    /// never fires, so a pooled object with no life time set is not despawned.
     /// </summary>
     public class Timer : MonoBehaviour
     {

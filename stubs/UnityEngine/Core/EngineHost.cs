@@ -42,19 +42,13 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         #region Host API
-        /// Destroys every object (no messages), clears coroutines, invokes and pending loads, resets Time. Scenes stay registered.
+        /// Destroys every object (with OnDisable and OnDestroy), clears coroutines, invokes and pending loads, resets Time. Scenes stay registered.
         public static void Reset()
         {
+            // As an unload does: OnDisable and OnDestroy, so scripts drop their static subscriptions.
             foreach (GameObject go in s_GameObjects.ToArray())
-            {
-                foreach (Component c in go.m_Components.ToArray())
-                {
-                    if (c.m_Running) { c.m_Running = false; Guard(c.EngineDisable); }
-                    c.m_Destroyed = true;
-                }
-                go.m_Destroyed = true;
-            }
-            foreach (ScriptableObject so in s_Assets) so.m_Destroyed = true;
+                if (go.m_Transform.m_Parent == null) DestroyNow(go, true);
+            foreach (ScriptableObject so in s_Assets.ToArray()) DestroyNow(so, true);
             s_GameObjects.Clear();
             s_Assets.Clear();
             s_Coroutines.Clear();

@@ -1,8 +1,0 @@
-using UnityEngine;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class EngineTests
-{
-}
