@@ -192,8 +192,8 @@ public static class ArenaScene
 
     /// <summary>
     /// Free for all: one goal per player. Teams: player 1's goal is team 1's and player 2's is
-    /// team 2's; players 3 and 4 hold goal records without a trigger whose override is their
-    /// team's goal, so their respawn delay follows the team's score.
+    /// team 2's; players 3 and 4 hold goal records without a trigger, related to their team's
+    /// goal and with it as override, so their score and respawn delay follow the team's.
     /// </summary>
     static ScoreArea[] ScoreAreas(GameProfile.GameMode mode)
     {
@@ -208,7 +208,9 @@ public static class ArenaScene
             areas[i] = area;
             if (teams && i >= 2)
             {
+                // The team's goal also scores this record, silently.
                 area.scoreAreaOverride = areas[i - 2];
+                areas[i - 2].relatedScoreAreas = new[] { area };
                 continue;
             }
             Box(go, new Vector3(2f, 2f, 2f), true);

@@ -552,6 +552,8 @@ public static class Assets
         item.resourceItemRenderer = Mesh(root, "Resource");
         item.resourceItemRenderer.sharedMaterial.SetColor("_EmissionColor", Color.white);
         item.resourceItemLight = Lamp(root, "Glow", Color.white);
+        // Its glow goes from white at full health to red when about to break.
+        item.deathColor = Color.red;
         Add<HighlighterFlashing>(root);
         // Hard hits drain it; a break slows time for a moment.
         item._despawnSettings._breakableSettings.Enable = true;

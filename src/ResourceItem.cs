@@ -55,7 +55,7 @@ public class ResourceItem : SpawnablePrefab
 
     public void ExplodeTimeWarp()
     {
-        if (GameManager.Instance._gameState != GameManager.GameState.Winner || !GameCanvasManager.Instance.MenuActive)
+        if (GameManager.Instance._gameState != GameManager.GameState.Winner && !GameCanvasManager.Instance.MenuActive)
         {
             GameManager.Instance.SetTimeScale(timeWarpTimeScale);
             // Time scale is restored after a delay through Invoke.
