@@ -142,17 +142,18 @@ public static class MenuScene
 
     /// <summary>
     /// The graphics options: one toggle per setting, bound to the menu's setters. The
-    /// anti-aliasing dropdown shows the saved choice; its four choices are buttons, since the
-    /// dropdown stand-in raises no change event.
+    /// anti-aliasing dropdown is bound the same way; its four choices are buttons that set the
+    /// dropdown's value, since the dropdown stand-in shows no list.
     /// </summary>
     static void BuildGraphics(MainMenuManager menu, GameObject windows)
     {
         menu.graphics = Window(windows, "Graphics", false, menu, "SetStateOptions");
         GameObject go = menu.graphics.gameObject;
         menu.toggle_AntiAliasing = Add<TMP_Dropdown>(Child(go, "AntiAliasingDropdown"));
+        On(menu.toggle_AntiAliasing.onValueChanged, menu, "set_Graphics_AntiAliasing");
         string[] modes = { "AntiAliasingNone", "AntiAliasingFXAA", "AntiAliasingSMAA", "AntiAliasingTAA" };
         for (int i = 0; i < modes.Length; i++)
-            Button(go, modes[i], menu, "set_Graphics_AntiAliasing", i);
+            Button(go, modes[i], menu.toggle_AntiAliasing, "set_value", i);
         menu.toggle_AmbientOcclusion = Toggle(go, "AmbientOcclusionToggle", menu, "set_Graphics_AmbientOcclusion");
         menu.toggle_Bloom = Toggle(go, "BloomToggle", menu, "set_Graphics_Bloom");
         menu.toggle_ColorGrading = Toggle(go, "ColorGradingToggle", menu, "set_Graphics_ColorGrading");

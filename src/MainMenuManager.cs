@@ -32,7 +32,7 @@ public class MainMenuManager : MonoBehaviour
         Data,
         /// <summary>
         /// Kept far from the other values so new screens can be appended without shifting it;
-        /// SyncState handles it without setting activeUIWindow.
+        /// SyncState clears activeUIWindow for it.
         /// </summary>
         MessageBox = 999
     }
@@ -658,6 +658,8 @@ public class MainMenuManager : MonoBehaviour
                 controls.SetUIWindowActive(false);
                 data.SetUIWindowActive(false);
                 messageBox.SetUIWindowActive(true);
+
+                activeUIWindow = null;
                 break;
         }
     }

@@ -12,8 +12,17 @@ public static class Play
 {
     public static string Run(int scene, params string[] lines)
     {
+        return Run(null, scene, lines);
+    }
+
+    /// <summary>
+    /// As Run, keeping PlayerPrefs in the given folder (a fresh one when null), so a second run
+    /// on the same folder is a restart.
+    /// </summary>
+    public static string Run(string prefsFolder, int scene, params string[] lines)
+    {
         EngineHost.Reset();
-        EngineHost.PlayerPrefsFolder = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+        EngineHost.PlayerPrefsFolder = prefsFolder ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(1);
         StringWriter output = new StringWriter();
         using (Session session = new Session(output))
