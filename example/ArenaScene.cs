@@ -58,6 +58,7 @@ public static class ArenaScene
             case GameProfile.GameMode.Survival:
                 Waves();
                 SupplyDrop();
+                Ambience();
                 break;
         }
 
@@ -113,6 +114,8 @@ public static class ArenaScene
         GameObject go = Root("CaptureCamera", new Vector3(0f, 2f, -14f));
         CaptureCameraManager capture = Add<CaptureCameraManager>(go);
         Set(capture, "isEnabled", false);
+        // The cursor is left to CursorVisableSettings rather than locked away every frame.
+        capture.lockCursor = false;
         capture.virtualCamera = VirtualCamera(go, "CM Capture", 0, Vector3.zero);
         capture.customRaycast = Add<CustomRaycast>(go);
         capture.customRaycast.MaxDistance = 50f;
@@ -370,6 +373,17 @@ public static class ArenaScene
         Add<AddSpawnToCamera>(go);
     }
 
+    /// <summary>
+    /// Wind heard everywhere (2D): from the start, and again four seconds after each gust ends.
+    /// </summary>
+    static void Ambience()
+    {
+        SpawnableSoundConfig wind = Assets.SoundConfig(Root("Ambience"), "Wind", "Wind");
+        wind.SpawnOnStart = true;
+        wind.Loop = true;
+        wind.LoopDelay = 4f;
+    }
+
     #endregion
 
     #region Free for all set pieces
@@ -451,7 +465,8 @@ public static class ArenaScene
     }
 
     /// <summary>
-    /// A speaker playing a loop, its light and screen glowing with the loudness.
+    /// A speaker playing a ten-second jingle from the start, its light and screen glowing with the
+    /// loudness; it clicks when the jingle ends.
     /// </summary>
     static void Speaker()
     {
@@ -460,7 +475,7 @@ public static class ArenaScene
         AudioEventTrigger trigger = Add<AudioEventTrigger>(go);
         trigger.audioSource = source;
         trigger.PlaySoundOnStart = true;
-        On(trigger.OnFinishPlayEvent, trigger, "PlaySound");
+        On(trigger.OnFinishPlayEvent, Assets.SoundConfig(go, "SpeakerClick", "Switch"), "SimplySpawn");
         LightAudioSource lightAudio = Add<LightAudioSource>(go);
         lightAudio.enable = true;
         lightAudio.audioSource = source;
@@ -469,6 +484,7 @@ public static class ArenaScene
         emission.enable = true;
         emission.audioSource = source;
         emission.audioRenderer = Assets.Mesh(Child(go, "SpeakerScreen"), "SpeakerScreen");
+        emission.audioRenderer.sharedMaterial.SetColor("_EmissionColor", Color.cyan);
     }
 
     /// <summary>

@@ -223,6 +223,7 @@ public static class Assets
         sounds.Library = LibSounds;
         foreach (string clip in new[] { "Score", "Winner", "Shot", "Empty", "Reload", "Door", "Switch", "Impact", "Explosion" })
             sounds.Assets.Add(new AssetSoundLibrary.Asset { AssetName = clip, Sound = Clip(clip, 0.5f), _soundType = AssetSoundLibrary.Asset.SoundType._3D });
+        sounds.Assets.Add(new AssetSoundLibrary.Asset { AssetName = "Wind", Sound = Clip("Wind", 2f), _soundType = AssetSoundLibrary.Asset.SoundType._2D });
         soundLibraries = new List<AssetSoundLibrary> { sounds };
 
         musicLibrary = Asset<MusicLibrary>("MusicLibrary");

@@ -395,7 +395,13 @@ public sealed class Session : IDisposable
         now.Add(("timescale", "timescale " + Time.timeScale.ToString("0.###", Invariant), false));
         MusicManager music = MusicManager.Instance;
         if (music != null)
+        {
             now.Add(("music", "music " + music.MusicState, true));
+            // The set in play, named by its high stem, which ends (and a new set starts) only in High.
+            AudioSource high = music.highAudioSource;
+            if (high != null && high.clip != null)
+                now.Add(("track", "track " + high.clip.name + (high.isPlaying ? string.Empty : " ended"), true));
+        }
         GameCanvasManager canvas = GameCanvasManager.Instance;
         if (canvas != null)
         {
@@ -412,6 +418,8 @@ public sealed class Session : IDisposable
         if (waves != null)
             now.Add(("wave", "wave " + waves.Wave, false));
         now.Add(("cursor", Cursor.visible ? "cursor shown" : "cursor hidden", false));
+        foreach (Lazer lazer in Object.FindObjectsOfType<Lazer>())
+            now.Add(("lazer" + lazer.GetInstanceID(), "lazer " + lazer.name + ": " + (LazerShown(lazer) ? "shown" : "hidden"), false));
         LiveCamera(now);
         Units(now);
         Devices(now);
@@ -530,6 +538,18 @@ public sealed class Session : IDisposable
                 now.Add(("limb" + id + "." + i, "limb " + name + ": " + limb.LimbColliders[0].name + (limb.BrokenLimb ? " off" : " on"), false));
             }
         }
+    }
+
+    /// <summary>
+    /// A lazer shows when its beam, its target's line and the target's dot are all on.
+    /// </summary>
+    static bool LazerShown(Lazer lazer)
+    {
+        Transform target = lazer.target;
+        bool shown = lazer.lazer.enabled && target.gameObject.activeInHierarchy && target.GetComponent<LineRenderer>().enabled;
+        for (int i = 0; i < target.childCount; i++)
+            shown &= target.GetChild(i).gameObject.activeSelf;
+        return shown;
     }
 
     static string Force(CircularGravityForce.CGF cgf)
