@@ -21,7 +21,7 @@
 //
 // Output, one line per change: scene, window, menu, state, character, text, spawn, effect,
 // death, limb, grab, release, sound, score, winner, timescale, music, pause, loading, camera,
-// capture, cursor, listener, wave, switch, door, ammo, grid, toggle, antialiasing, url, quit;
+// capture, cursor, lazer, track, listener, wave, switch, door, ammo, grid, toggle, antialiasing, url, quit;
 // "error ..." for a line that could not be run.
 using System.IO;
 using UnityEngine;
