@@ -46,6 +46,7 @@ public static class ArenaScene
                 BalanceAI();
                 BlastDoors();
                 SideDoor();
+                Lift();
                 Speaker();
                 SlowMotionZone();
                 break;
@@ -405,6 +406,9 @@ public static class ArenaScene
         Set(doors, "emergencyLight", new[] { EmergencyLight(go, "EmergencyLight1", new Vector3(-4f, 1f, 0f)), EmergencyLight(go, "EmergencyLight2", new Vector3(4f, 1f, 0f)) });
         SwitchButton first = Switch(go, "BlastSwitch1", new Vector3(-8f, -1f, 0f));
         SwitchButton second = Switch(go, "BlastSwitch2", new Vector3(8f, -1f, 0f));
+        // A switch pressed alone lets go again after ten seconds.
+        first.ResetTimer = 10f;
+        second.ResetTimer = 10f;
         On(first.OnEvent, doors, "CheckDoorSwitches");
         On(second.OnEvent, doors, "CheckDoorSwitches");
         Set(doors, "switchButtons", new[] { first, second });
@@ -448,6 +452,33 @@ public static class ArenaScene
         trigger.door = door;
         trigger.Tags.Add("Player");
         On(trigger.onEnable, Assets.SoundConfig(go, "SideDoorSound", "Door"), "SimplySpawn");
+    }
+
+    /// <summary>
+    /// A lift that rises while a player stands on its hold switch and sinks when they step off.
+    /// </summary>
+    static void Lift()
+    {
+        GameObject go = Root("Lift", new Vector3(10f, -1f, 0f));
+        ToggleTransforms lift = Add<ToggleTransforms>(go);
+        GameObject platform = Child(go, "LiftPlatform");
+        Box(platform, new Vector3(2f, 0.2f, 2f));
+        lift.toggleProperties.Add(new ToggleTransforms.TogglePropertie { target = platform.transform, direction = new VectorBool { Y = true }, disableValue = 0f, enableValue = 4f });
+        GameObject switchObject = Child(go, "LiftSwitch", new Vector3(-2f, 0f, 0f));
+        SwitchButton button = Add<SwitchButton>(switchObject);
+        button._buttonType = SwitchButton.ButtonType.Hold;
+        button.buttonMesh = Assets.Mesh(switchObject, "SwitchIdle");
+        button.buttonLight = Lamp(switchObject, "LiftSwitchLight", Color.white, false);
+        button.idleMaterial = Material("SwitchIdle");
+        button.onMaterial = Material("SwitchOn");
+        button.offMaterial = Material("SwitchOff");
+        On(button.OnEvent, lift, "set_Enable", true);
+        On(button.OffEvent, lift, "set_Enable", false);
+        Box(switchObject, new Vector3(1f, 0.5f, 1f), true);
+        TriggerEventTrigger trigger = Add<TriggerEventTrigger>(switchObject);
+        trigger.Tags.Add("Player");
+        On(trigger.TriggerEnter, button, "SetOn");
+        On(trigger.TriggerExit, button, "SetOff");
     }
 
     /// <summary>
@@ -595,7 +626,9 @@ public static class ArenaScene
         GameObject glow = Child(go, "Glow", new Vector3(0f, 2f, 1f));
         Assets.Mesh(glow, "Glow");
         Add<EmissionColorFade>(glow);
-        GameObject scorch = Child(go, "Scorch", new Vector3(4f, -0.5f, 0f));
+        // A glowing mark on the beacon: it fades each time the beacon lights, and is gone once
+        // the beacon goes dark.
+        GameObject scorch = Child(beacon, "Scorch", new Vector3(0f, -0.5f, 0f));
         ProjectionRenderer projection = Add<ProjectionRenderer>(scorch);
         projection.Properties = new[] { new ProjectionProperty { name = "Emission", value = 20f } };
         Add<DecalMonitor>(scorch).projectionRenderer = projection;

@@ -666,6 +666,7 @@ public static class Assets
         wall.toggleTransform = Add<Door>(gridWall);
         Door.DoorPropertie slide = new Door.DoorPropertie { door = panel.transform, direction = new VectorBool { Z = true }, closeValue = 0f, openValue = 2f };
         wall.toggleTransform.doorProperties.Add(slide);
+        Add<WallAnimation>(gridWall);
 
         gridMaster = Asset<CustomGrid>("GridMaster");
         gridMaster.X = 3;

@@ -14,6 +14,7 @@
 //   touch <object> <object> <speed>   a collision between the two at that speed
 //   enter|exit <object> <trigger>  an object goes into (stays in until exit) or out of a trigger
 //   move <object> <x> <y> <z>      put an object somewhere (the host moves what physics would)
+//   push <object> <x> <y> <z> [<spin x> <spin y> <spin z>]   a hit gives the body that velocity (and spin)
 //   particle <object> <other>      a particle of the object's particle system hits the other
 //   load <index or name>           load a scene now
 // Objects are live scene objects found by name (a "(Clone)" suffix ignored), or by a path of
@@ -21,7 +22,7 @@
 //
 // Output, one line per change: scene, window, menu, state, character, text, spawn, effect,
 // death, limb, grab, release, sound, score, winner, timescale, music, pause, loading, camera,
-// capture, cursor, listener, wave, switch, door, ammo, grid, toggle, antialiasing, url, quit;
+// capture, cursor, lazers, listener, wave, switch, door, ammo, grid, toggle, antialiasing, url, quit;
 // "error ..." for a line that could not be run.
 using System.IO;
 using UnityEngine;

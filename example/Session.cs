@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Commands: wait, frame, press, release, axis, key, keydown, keyup, mouse, mousemove, touch,
-/// enter, exit, move, particle, click, load (see Program.cs). Each runs at least one frame; after every
+/// enter, exit, move, push, particle, click, load (see Program.cs). Each runs at least one frame; after every
 /// frame the session compares what is shown with the frame before and prints the differences.
 /// </summary>
 public sealed class Session : IDisposable
@@ -181,6 +181,10 @@ public sealed class Session : IDisposable
                 FindObject(w, 1).transform.position = new Vector3(Number(w, 2), Number(w, 3), Number(w, 4));
                 Frame();
                 break;
+            case "push":
+                Push(FindObject(w, 1), new Vector3(Number(w, 2), Number(w, 3), Number(w, 4)), w.Count > 7 ? new Vector3(Number(w, 5), Number(w, 6), Number(w, 7)) : Vector3.zero);
+                Frame();
+                break;
             case "particle":
                 Particle(FindObject(w, 1), FindObject(w, 2));
                 Frame();
@@ -208,6 +212,18 @@ public sealed class Session : IDisposable
             EngineHost.LoadScene(scene);
         loadedInFrame = false;
         Frame();
+    }
+
+    /// <summary>
+    /// A hit from outside: the body takes that velocity (and spin), as the physics engine would give it.
+    /// </summary>
+    static void Push(GameObject go, Vector3 velocity, Vector3 spin)
+    {
+        Rigidbody body = go.GetComponent<Rigidbody>();
+        if (body == null)
+            throw new CommandException("no rigidbody on " + go.name);
+        body.velocity = velocity;
+        body.angularVelocity = spin;
     }
 
     static void Particle(GameObject source, GameObject other)
@@ -405,6 +421,10 @@ public sealed class Session : IDisposable
         CaptureCameraManager capture = CaptureCameraManager.Instance;
         if (capture != null)
             now.Add(("capture", capture.IsEnabled ? "capture on" : "capture off", false));
+        // Announced only when hidden, as a command-line option hides them from the start.
+        DisableLazers lazers = Object.FindObjectOfType<DisableLazers>();
+        if (lazers != null)
+            now.Add(("lazers", lazers.NoLazers ? "lazers hidden" : "lazers shown", lazers.NoLazers));
         Listener listener = Listener.Instance;
         if (listener != null)
             now.Add(("listener", "listener " + listener._state, false));
@@ -552,8 +572,10 @@ public sealed class Session : IDisposable
     {
         foreach (SwitchButton button in Object.FindObjectsOfType<SwitchButton>())
             now.Add(("switch" + button.GetInstanceID(), "switch " + button.name + ": " + button._buttonState, false));
+        // A grid wall's door follows its cell, which the grid line shows.
         foreach (Door door in Object.FindObjectsOfType<Door>())
-            now.Add(("door" + door.GetInstanceID(), "door " + Build.CleanName(door.name) + ": " + (door.Enable ? "open" : "closed"), false));
+            if (door.GetComponent<DynamicWall>() == null)
+                now.Add(("door" + door.GetInstanceID(), "door " + Build.CleanName(door.name) + ": " + (door.Enable ? "open" : "closed"), false));
         foreach (Usable usable in Object.FindObjectsOfType<Usable>())
             now.Add(("ammo" + usable.GetInstanceID(), "ammo " + Build.CleanName(usable.name) + ": " + usable.UsableTimes, false));
         if (Object.FindObjectOfType<GridMap>() != null)

@@ -39,9 +39,8 @@ public class Door : MonoBehaviour
     {
         foreach (DoorPropertie door in doorProperties)
         {
-            // This compares against x on every axis, so parts moving on Y or Z keep lerping every
-            // frame even when they are in place.
-            float currentValue = door.door.transform.localPosition.x;
+            // Compared on the first flagged axis, the one the part moves along below.
+            float currentValue = door.direction.X ? door.door.localPosition.x : door.direction.Y ? door.door.localPosition.y : door.door.localPosition.z;
             float targetValue = 0;
 
             if (enable)
