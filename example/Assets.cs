@@ -60,6 +60,7 @@ public static class Assets
     static GameProfile gameProfile;
     static UnitProfile[] playerProfiles;
     static UnitProfile zombieProfile;
+    static UnitProfile deadProfile;
     static PhyMatInteractLibrary phyMatLibrary;
     static PhyMatInteractLibrary paintLibrary;
     static PhysicMaterial metal;
@@ -109,6 +110,7 @@ public static class Assets
         for (int i = 0; i < 4; i++)
             playerProfiles[i] = Profile("Player" + (i + 1), playerColors[i], Color.white);
         zombieProfile = Profile("Zombie", new Color(0.5f, 0.8f, 0.3f, 1f), new Color(0.5f, 0.5f, 0.5f, 1f));
+        deadProfile = Profile("Dead", Color.black, new Color(0.3f, 0.3f, 0.3f, 1f));
 
         gameProfile = Asset<GameProfile>("GameProfile");
         gameProfile._version = "1.0.0";
@@ -216,6 +218,7 @@ public static class Assets
         Entry(effects, "DeathBlow", DeathBlowPrefab(), 1f, 4);
         Entry(effects, "PlayerShield", ShieldPrefab(), 3f, 4);
         Entry(effects, "Explosion", ExplosionPrefab(), 1f, 2);
+        Entry(effects, "Flash", FlashPrefab(), 1f, 2);
 
         prefabLibraries = new List<AssetPrefabLibrary> { units, ai, items, projectiles, resources, effects };
 
@@ -393,6 +396,10 @@ public static class Assets
         Set(unit, "unitProfile", profile);
         Set(unit, "phyMatInteractLibrary", phyMatLibrary);
         Set(unit, "impactPrefabConfig", Config(Child(root, "ImpactConfig"), LibEffects, "Impact"));
+        // A dead body turns grey.
+        MaterialChangeOnDeath repaint = Add<MaterialChangeOnDeath>(root);
+        repaint.targetUnit = unit;
+        repaint._unitProfile = deadProfile;
         return unit;
     }
 
@@ -474,6 +481,11 @@ public static class Assets
         UsableHandling(gun, root);
 
         SpawnablePrefabConfig muzzle = Config(Child(root, "Muzzle", new Vector3(0.4f, 0f, 0f)), LibProjectiles, projectile);
+        // Passed on to the shots and their impacts: the lazer's glow (Color1 times Float1), the
+        // sparks' colour gradient.
+        muzzle.advancedOptions.Color1 = Color.cyan;
+        muzzle.advancedOptions.Float1 = 2f;
+        muzzle.advancedOptions.Gradient1 = new Gradient();
         gun.firedPrefabs = new List<SpawnablePrefabConfig> { muzzle };
         Gun.GunAccessories.Clip clip = new Gun.GunAccessories.Clip { clip = Child(root, "Clip").transform, capacity = rounds };
         gun.gunAccessories.clips = new[] { clip };
@@ -534,7 +546,11 @@ public static class Assets
             paintball.randomColors = new[] { Color.red, Color.green, new Color(0f, 0f, 1f, 1f), Color.yellow };
         }
         if (bullet is StickableBullet sticky)
+        {
+            // It stays where it hits, stuck, until its life ends.
             sticky.sss = Add<SSS>(root);
+            sticky.DespawnOnImpact = false;
+        }
         return root;
     }
 
@@ -635,7 +651,22 @@ public static class Assets
         Explosion explosion = Add<Explosion>(root);
         explosion.explosionPrefabs.Add(Config(Child(root, "Blast"), LibEffects, "Impact"));
         explosion.explosionPrefabs.Add(Config(Child(root, "Sparks"), LibEffects, "Spark"));
+        // An orange flash of light: 0.3 seconds (Float1), range 8 (Float2).
+        SpawnablePrefabConfig flash = Config(Child(root, "Flash"), LibEffects, "Flash");
+        flash.advancedOptions.Float1 = 0.3f;
+        flash.advancedOptions.Float2 = 8f;
+        flash.advancedOptions.Color1 = new Color(1f, 0.6f, 0.2f, 1f);
+        explosion.explosionPrefabs.Add(flash);
         On(explosion._spawnableEvents.OnSpawnedEvent, explosion, "Explode");
+        return root;
+    }
+
+    static GameObject FlashPrefab()
+    {
+        GameObject root = EngineHost.CreatePrefab("Flash");
+        LightFlash flash = Add<LightFlash>(root);
+        flash.lightFlash = Add<Light>(root);
+        flash.despawnTimer = root.GetComponent<Timer>();
         return root;
     }
 

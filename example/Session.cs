@@ -338,6 +338,8 @@ public sealed class Session : IDisposable
             Print("spawn " + (unit != null ? UnitName(unit) : Build.CleanName(spawned.name)));
         else if (spawned.GetComponent<ImpactEffect>() != null || spawned.GetComponent<SpecialEffect>() != null || spawned.GetComponent<Explosion>() != null || spawned.GetComponent<DecalEffect>() != null)
             Print("effect " + Build.CleanName(spawned.name));
+        else if (spawned.GetComponent<LightFlash>() != null)
+            Print("effect " + Build.CleanName(spawned.name));
     }
 
     void OnSound(SpawnableSoundConfig config)

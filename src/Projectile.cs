@@ -197,9 +197,9 @@ public class Projectile : SpawnablePrefab
                 if (_phyMatInteractLibrary.SpawnPhyMatAsset(collision.collider, _spawnablePrefabConfig, ParentImpactEffect, pos, norm) != null)
                 {
 
-                    // The flag is set only when an effect actually spawned, so a failed spawn is
-                    // tried again on the next contact.
-                    fireOnceFlag = true;
+                    // With FireOnce the flag is set only when an effect actually spawned, so a
+                    // failed spawn is tried again on the next contact.
+                    fireOnceFlag = FireOnce;
                 }
             }
         }

@@ -563,7 +563,7 @@ public class Unit : SpawnablePrefab
             UnitSpawnables.Clear();
         }
         if(UnitSSSs != null) {
-            for(int i = 0; i < UnitSSSs.Count; i++) {
+            for(int i = UnitSSSs.Count - 1; i >= 0; i--) {
                 UnitSSSs[i].CleanUp();
             }
             UnitSSSs.Clear();

@@ -283,7 +283,7 @@ namespace RalnoVex
             }
 
             // Remove all attached SSSs
-            for (int i = 0; i < SSSs.Count; i++)
+            for (int i = SSSs.Count - 1; i >= 0; i--)
                 SSSs[i].CleanUp();
 
             // Clearing after CleanUp keeps old stuck objects out of the next life.
