@@ -326,20 +326,21 @@ public static class ArenaScene
     }
 
     /// <summary>
-    /// An AI opponent joins once play has gone on for a minute, then one at a time.
+    /// An AI opponent (a ranged robot) joins half a minute into play, then one at a time: again
+    /// 10 to 15 seconds after it dies.
     /// </summary>
     static void BalanceAI()
     {
         GameObject go = Root("AISpawner", new Vector3(0f, 6f, 0f));
         BalanceAIUnitSpawner spawner = Add<BalanceAIUnitSpawner>(go);
-        spawner.spawnablePrefabConfigUnit = Assets.Config(Child(go, "AIConfig"), Assets.LibAI, "Zombie");
+        spawner.spawnablePrefabConfigUnit = Assets.Config(Child(go, "AIConfig"), Assets.LibAI, "Ranged");
         spawner.randomSpawnLocations = new[] { Child(go, "AILocation1", new Vector3(-3f, 0f, 0f)).transform, Child(go, "AILocation2", new Vector3(3f, 0f, 0f)).transform };
-        spawner.safetyTime = 60f;
-        spawner.minTime = 20f;
-        spawner.maxTime = 30f;
-        spawner.safetyTimer = NewTimer(Child(go, "SafetyTimer"), 60f);
+        spawner.safetyTime = 20f;
+        spawner.minTime = 10f;
+        spawner.maxTime = 15f;
+        spawner.safetyTimer = NewTimer(Child(go, "SafetyTimer"), 20f);
         On(spawner.safetyTimer.OnTimer, spawner, "SetSafetyOff");
-        spawner.spawnTimer = NewTimer(Child(go, "SpawnTimer"), 20f);
+        spawner.spawnTimer = NewTimer(Child(go, "SpawnTimer"), 10f);
         On(spawner.spawnTimer.OnTimer, spawner, "SpawnUnit");
     }
 

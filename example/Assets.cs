@@ -191,6 +191,7 @@ public static class Assets
         AssetPrefabLibrary ai = Library(LibAI);
         Entry(ai, "Zombie", ZombiePrefab(), 0f, 8);
         Entry(ai, "Brain", BrainPrefab(), 0f, 8);
+        Entry(ai, "Ranged", RangedPrefab(), 0f, 4);
 
         AssetPrefabLibrary items = Library(LibItems);
         Entry(items, "Gun", GunPrefab("Gun", "Bullet", 6), 0f, 2);
@@ -324,13 +325,80 @@ public static class Assets
 
     static GameObject ZombiePrefab()
     {
-        AI ai = UnitBody<AI>("Zombie", zombieProfile, "AI");
+        // A robot body (its follows carry it after the brain) without eyes, so it never fires: it
+        // swings the nearer hand.
+        Robot ai = UnitBody<Robot>("Zombie", zombieProfile, "AI");
         GameObject root = ai.gameObject;
         root.tag = "AI";
         Add<Zombie>(root);
+        RobotBody(ai);
         ai.focusDistance = 2f;
         ai.spawnableBrain = Config(Child(root, "BrainConfig"), LibAI, "Brain");
         return root;
+    }
+
+    /// <summary>
+    /// A robot that fires (a bullet and its sound from its body) while its eye sees the target; each
+    /// arm opens while its ray sees the target, and the nearer hand swings within reach.
+    /// </summary>
+    static GameObject RangedPrefab()
+    {
+        Robot ai = UnitBody<Robot>("Ranged", zombieProfile, "AI");
+        GameObject root = ai.gameObject;
+        root.tag = "AI";
+        Ranged ranged = Add<Ranged>(root);
+        RobotBody(ai);
+        ai.spawnableBrain = Config(Child(root, "BrainConfig"), LibAI, "Brain");
+        ai.robotEyes = new[] { Eye(root, "Eye") };
+        ranged.rightArm = ai.rightHand.HandAnimator;
+        ranged.leftArm = ai.leftHand.HandAnimator;
+        ranged.rightArmRays = new[] { Eye(ai.rightHand._unitPart.gameObject, "RightArmRay") };
+        ranged.leftArmRays = new[] { Eye(ai.leftHand._unitPart.gameObject, "LeftArmRay") };
+        Config(root, LibProjectiles, "Bullet");
+        SpawnableSoundConfig shot = Add<SpawnableSoundConfig>(root);
+        shot.LibraryName = LibSounds;
+        shot.AssetName = "Shot";
+        AnimationEvents fire = Add<AnimationEvents>(root);
+        fire.parameter = Robot.RobotAnimation_Fire;
+        fire.method = "SimplySpawn";
+        fire.interval = 0.5f;
+        return root;
+    }
+
+    /// <summary>
+    /// A ray looking forward from just in front of its part.
+    /// </summary>
+    static CustomRaycast Eye(GameObject part, string name)
+    {
+        CustomRaycast eye = Add<CustomRaycast>(Child(part, name, new Vector3(0f, 0f, 0.5f)));
+        eye.MaxDistance = 10f;
+        return eye;
+    }
+
+    /// <summary>
+    /// A robot's animator and its follows: the body moves to a unit short of the brain and turns
+    /// to face the target.
+    /// </summary>
+    static void RobotBody(Robot robot)
+    {
+        GameObject root = robot.gameObject;
+        Add<Animator>(root);
+        robot.robotEyes = new CustomRaycast[0];
+        Follow move = Add<Follow>(root);
+        move._translateType = Follow.TranslateType.Position;
+        move._targetType = Follow.TargetType.Vector;
+        move._updateType = Follow.UpdateType.Transform;
+        move.Interpolation = false;
+        move.MoveSpeed = 2f;
+        move.MarginDistance = 1f;
+        Follow turn = root.AddComponent<Follow>();
+        Defaults(turn);
+        turn._translateType = Follow.TranslateType.Rotation;
+        turn._targetType = Follow.TargetType.Vector;
+        turn._updateType = Follow.UpdateType.Transform;
+        turn.RotateSpeed = 5f;
+        robot.moveFollow = new[] { move };
+        robot.rotateFollow = new[] { turn };
     }
 
     static GameObject BrainPrefab()

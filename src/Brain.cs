@@ -164,9 +164,8 @@ public class Brain : SpawnablePrefab
 
     void AnalyzeTargets(bool drawGizmo = false)
     {
-        // Scanning happens only with no target; an interest point held as target also blocks
-        // scanning until it is dropped.
-        if (target == null)
+        // Scanning happens with no target or while only an interest point is held.
+        if (target == null || !ThreatDetected)
         {
             colliderListCount = Physics.OverlapSphereNonAlloc(transform.position, aggroSize, colliderList, scanningLayerMask, QueryTriggerInteraction.Ignore);
             if (colliderList != null)
@@ -192,8 +191,8 @@ public class Brain : SpawnablePrefab
                     if (!tagValidation)
                         continue;
 
-                    // Target is null;
-                    if (target == null)
+                    // Target is null or an interest point;
+                    if (target == null || !ThreatDetected)
                     {
                         target = colliderList[colliders].transform;
                         ThreatDetected = true;

@@ -169,12 +169,12 @@ public class SurvivalAIUnitSpawner : MonoBehaviour
 
     public void LastKillTimeWarp()
     {
-        if(GameManager.Instance._gameState != GameManager.GameState.Winner || !GameCanvasManager.Instance.MenuActive)
+        if(GameManager.Instance._gameState != GameManager.GameState.Winner && !GameCanvasManager.Instance.MenuActive)
         {
             GameManager.Instance.SetTimeScale(timeWarpTimeScale);
             Invoke(nameof(ResetTime), timeWarpTime);
-            SetupWave();
         }
+        SetupWave();
     }
 
     void ResetTime()
