@@ -77,12 +77,11 @@ public static class SceneParts
 
     #region Pieces
 
-    public static Timer Timer(GameObject go, float time, bool repeat = false, bool running = false, bool unscaled = false)
+    public static Timer Timer(GameObject go, float time, bool repeat = false, bool running = false)
     {
         Timer timer = Add<Timer>(go);
         timer.Time = time;
         timer.Repeat = repeat;
-        timer.UnscaledTime = unscaled;
         if (running)
             timer._state = RalnoVex.Timer.State.On;
         return timer;

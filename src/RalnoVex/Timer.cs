@@ -4,7 +4,7 @@ using UnityEngine.Events;
 namespace RalnoVex
 {
     /// <summary>
-    /// Counts countdown up by the frame time (scaled unless UnscaledTime) while Running and fires
+    /// Counts countdown up by the frame time while Running and fires
     /// OnTimer when it reaches Time. With Repeat the count wraps and keeps running; otherwise it
     /// rewinds to 0 and the timer turns Off, so the next StartTimer counts the full Time again.
     /// Setting _state to On starts it on its next Update as StartTimer would. A Time of 0 or less
@@ -24,8 +24,6 @@ namespace RalnoVex
         private float time;
         [SerializeField]
         private bool repeat;
-        [SerializeField, Tooltip("Count real seconds, unaffected by Time.timeScale")]
-        private bool unscaledTime;
         [SerializeField]
         private State state = State.Off;
         [SerializeField]
@@ -40,7 +38,6 @@ namespace RalnoVex
         #region Properties
         public float Time { get { return time; } set { time = value; } }
         public bool Repeat { get { return repeat; } set { repeat = value; } }
-        public bool UnscaledTime { get { return unscaledTime; } set { unscaledTime = value; } }
         public State _state { get { return state; } set { state = value; } }
         public UnityEvent OnTimer { get { return onTimer; } set { onTimer = value; } }
         #endregion
@@ -75,7 +72,7 @@ namespace RalnoVex
             if (_state != State.Running || Time <= 0f)
                 return;
 
-            countdown += UnscaledTime ? UnityEngine.Time.unscaledDeltaTime : UnityEngine.Time.deltaTime;
+            countdown += UnityEngine.Time.deltaTime;
             if (countdown < Time)
                 return;
 

@@ -7,15 +7,8 @@ namespace HighlightingSystem
     {
         public bool seeThrough;
 
-        private Color flashingColor1;
-        private Color flashingColor2;
-        private float flashingFrequency;
-
         public void FlashingOn(Color color1, Color color2, float freq)
         {
-            flashingColor1 = color1;
-            flashingColor2 = color2;
-            flashingFrequency = freq;
         }
     }
 

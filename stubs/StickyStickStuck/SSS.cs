@@ -57,11 +57,6 @@ namespace StickyStickStuck
             Stick(collision.gameObject);
         }
 
-        private void OnCollisionStay(Collision collision)
-        {
-            Stick(collision.gameObject);
-        }
-
         private void Stick(GameObject other)
         {
             if (!Enable || other == null || other == gameObject)

@@ -12,7 +12,6 @@ namespace UnityEngine.AI
         [NonSerialized] private Vector3 target;
 
         public float radius { get => m_Radius; set => m_Radius = value; }
-        public float speed { get => m_Speed; set => m_Speed = value; }
         public Vector3 destination => target;
 
         public bool SetDestination(Vector3 target)

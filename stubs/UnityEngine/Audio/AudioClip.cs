@@ -9,8 +9,6 @@ namespace UnityEngine
         [SerializeField] private int m_Channels;
         [SerializeField] private int m_Frequency;
 
-        public int samples => m_Samples;
-        public int channels => m_Channels;
         public int frequency => m_Frequency;
         public float length => (float)m_Samples / m_Frequency;
 

@@ -12,11 +12,6 @@ namespace UnityEngine.Audio
             values[name] = value;
             return true;
         }
-
-        public bool GetFloat(string name, out float value)
-        {
-            return values.TryGetValue(name, out value);
-        }
     }
 
     public class AudioMixerGroup : Object

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         internal sealed class SceneEntry
         {
-            public int Index;
             public string Name;
             public Action Build;
         }
@@ -63,7 +62,7 @@ namespace UnityEngine
         }
 
         public static void RegisterScene(int index, string name, Action build) =>
-            s_Scenes[index] = new SceneEntry { Index = index, Name = name, Build = build };
+            s_Scenes[index] = new SceneEntry { Name = name, Build = build };
 
         /// Loads a registered scene now.
         public static void LoadScene(int index) => Load(FindScene(index));
@@ -72,20 +71,12 @@ namespace UnityEngine
         /// A prefab asset: it and its children are never in the scene; Instantiate gives live copies.
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
 
-        /// Runs frames until that much unscaled time has passed.
-        public static void Advance(float seconds)
-        {
-            int frames = (int)Math.Ceiling(seconds / FrameSeconds - 1e-4);
-            for (int i = 0; i < frames; i++) Frame();
-        }
-
         /// One frame of 0.02 unscaled seconds.
         public static void Frame()
         {
             Time.frameCount++;
             Time.s_UnscaledDeltaTime = FrameSeconds;
             Time.s_DeltaTime = FrameSeconds * Time.timeScale;
-            Time.s_UnscaledTime += FrameSeconds;
             Time.s_Time += Time.s_DeltaTime;
 
             RunStarts();
@@ -101,7 +92,6 @@ namespace UnityEngine
             RunStarts();
             CallAll("Update");
             ResumeCoroutines(co => co.m_Wait is WaitForSeconds ? co.m_WaitFrame < Time.frameCount && Time.time >= co.m_WaitUntil - 1e-4f
-                : co.m_Wait is WaitForSecondsRealtime ? Time.unscaledTime >= co.m_WaitUntil - 1e-4f
                 : !(co.m_Wait is YieldInstruction) && co.m_WaitFrame < Time.frameCount);
             RunInvokes();
             CallAll("LateUpdate");
@@ -200,16 +190,16 @@ namespace UnityEngine
             return null;
         }
 
-        /// Destroys the scene's objects (all but DontDestroyOnLoad roots and prefab assets), builds the new one.
+        /// Destroys the scene's objects (all but prefab assets), builds the new one.
         static void Load(SceneEntry scene)
         {
             s_PendingScene = null;
             if (scene == null) return;
             foreach (GameObject go in s_GameObjects.ToArray())
-                if (!go.m_Destroyed && go.transform.m_Parent is null && !go.m_DontDestroyOnLoad && !go.m_IsAsset)
+                if (!go.m_Destroyed && go.transform.m_Parent is null && !go.m_IsAsset)
                     DestroyNow(go, true);
             s_PendingDestroys.RemoveAll(p => p.Target == null);
-            s_ActiveScene = new Scene { m_Name = scene.Name, m_BuildIndex = scene.Index };
+            s_ActiveScene = new Scene { m_Name = scene.Name };
             scene.Build?.Invoke();
             SceneLoaded?.Invoke(scene.Name);
         }
@@ -379,7 +369,6 @@ namespace UnityEngine
             co.m_Wait = wait;
             co.m_WaitFrame = Time.frameCount;
             if (wait is WaitForSeconds w) co.m_WaitUntil = Time.time + w.m_Seconds;
-            else if (wait is WaitForSecondsRealtime r) co.m_WaitUntil = Time.unscaledTime + r.waitTime;
             else if (wait is Coroutine child)
             {
                 if (child.m_Done) co.m_Wait = null;

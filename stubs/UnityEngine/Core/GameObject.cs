@@ -11,16 +11,10 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_IsAsset;            // prefab asset root: it and its children are never in the scene
         internal bool m_Building;           // clone root while Instantiate copies it
-        internal bool m_DontDestroyOnLoad;
 
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, false) { }
-
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool isAsset)
         {
@@ -96,24 +90,10 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             GetComponents(list);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
             return list.ToArray();
         }
 
@@ -132,17 +112,6 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            var list = new List<Component>();
-            CollectInChildren(type, includeInactive, list);
-            return list.Count > 0 ? list[0] : null;
-        }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<Component>();
@@ -151,14 +120,6 @@ namespace UnityEngine
             for (int i = 0; i < list.Count; i++) result[i] = (T)(object)list[i];
             return result;
         }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         void CollectInChildren(Type type, bool includeInactive, List<Component> list)
         {
@@ -179,30 +140,9 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
-            {
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; t is not null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.ActiveInTree) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
         #endregion
 
         #region Messages
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -214,9 +154,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Object): identity, destroyed == null, Instantiate, Destroy, Find.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,15 +33,9 @@ namespace UnityEngine
 
         #region Instantiate
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
         #endregion
 
@@ -53,15 +46,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             EngineHost.s_PendingDestroys.Add((obj, Time.time + t));
-        }
-
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj, true);
-
-        /// Keeps the object's root over scene loads.
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
         /// A field-by-field copy with its own identity (Instantiate of an asset).
@@ -81,18 +65,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type) => EngineHost.LiveObjects(type).ToArray();
-
         public static T FindObjectOfType<T>() where T : Object
         {
             List<Object> list = EngineHost.LiveObjects(typeof(T));
             return list.Count > 0 ? (T)list[0] : null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            List<Object> list = EngineHost.LiveObjects(type);
-            return list.Count > 0 ? list[0] : null;
         }
         #endregion
     }

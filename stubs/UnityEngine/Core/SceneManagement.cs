@@ -4,11 +4,8 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string m_Name;
-        internal int m_BuildIndex;
 
         public string name => m_Name;
-        public int buildIndex => m_BuildIndex;
-        public bool IsValid() => m_Name != null;
     }
 
     public static class SceneManager

@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Time
     {
         internal static float s_Time;
-        internal static float s_UnscaledTime;
         internal static float s_DeltaTime;
         internal static float s_UnscaledDeltaTime;
         internal static bool s_InFixedStep;
@@ -19,12 +18,10 @@ namespace UnityEngine
         /// The fixed step in unscaled time (the frame step while time is stopped).
         public static float fixedUnscaledDeltaTime => timeScale > 0f ? fixedDeltaTime / timeScale : EngineHost.FrameSeconds;
         public static float time => s_Time;
-        public static float unscaledTime => s_UnscaledTime;
-        public static float realtimeSinceStartup => s_UnscaledTime;
 
         internal static void Reset()
         {
-            s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = 0f;
+            s_Time = s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_InFixedStep = false;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

@@ -11,12 +11,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
@@ -28,7 +22,7 @@ namespace UnityEngine
         internal IEnumerator m_Routine;
         internal object m_Wait;          // the yielded value
         internal int m_WaitFrame;        // frame the value was yielded in
-        internal float m_WaitUntil;      // WaitForSeconds / WaitForSecondsRealtime end
+        internal float m_WaitUntil;      // WaitForSeconds end
         internal Coroutine m_Parent;     // a coroutine waiting for this one
         internal bool m_Done;
 

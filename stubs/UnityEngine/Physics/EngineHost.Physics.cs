@@ -9,16 +9,6 @@ namespace UnityEngine
             Collide(a, b, speed, "OnCollisionEnter");
         }
 
-        public static void ContactStay(GameObject a, GameObject b, float speed)
-        {
-            Collide(a, b, speed, "OnCollisionStay");
-        }
-
-        public static void ContactExit(GameObject a, GameObject b, float speed)
-        {
-            Collide(a, b, speed, "OnCollisionExit");
-        }
-
         /// <summary>other entered the trigger: OnTriggerEnter to both sides.</summary>
         public static void TriggerEnter(GameObject other, GameObject trigger)
         {

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Transform transform
         {
@@ -50,7 +49,7 @@ namespace UnityEngine
                 if (collider.Raycast(origin, direction, out float distance, out Vector3 normal) && distance < nearest)
                 {
                     nearest = distance;
-                    hitInfo = new RaycastHit { point = origin + direction * distance, normal = normal, distance = distance, collider = collider };
+                    hitInfo = new RaycastHit { point = origin + direction * distance, normal = normal, collider = collider };
                 }
             }
             return hitInfo.collider != null;

@@ -6,13 +6,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class ColorUsageAttribute : Attribute
     {
-        public readonly bool showAlpha;
-        public readonly bool hdr;
-
         public ColorUsageAttribute(bool showAlpha, bool hdr)
         {
-            this.showAlpha = showAlpha;
-            this.hdr = hdr;
         }
     }
 }

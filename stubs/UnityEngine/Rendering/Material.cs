@@ -16,18 +16,8 @@ namespace UnityEngine
         // Object.Instantiate's field copy gives the copy its own dictionary.
         private Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
-        public Shader shader;
-
         public Material(Shader shader)
         {
-            this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            colors = new Dictionary<string, Color>(source.colors);
-            name = source.name;
         }
 
         public Color color

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.ParticleSystem): keeps its play state and the module values the scripts set; emits no particles.
+// Stand-in for the Unity engine (UnityEngine.ParticleSystem): keeps the module values the scripts set; emits no particles.
 // Collision events come from the host (EngineHost.QueueParticleCollision).
 using System.Collections.Generic;
 
@@ -10,15 +10,12 @@ namespace UnityEngine
         private MinMaxGradient colorOverLifetimeColor = Color.white;
         internal readonly List<KeyValuePair<GameObject, ParticleCollisionEvent>> collisionEvents = new List<KeyValuePair<GameObject, ParticleCollisionEvent>>();
 
-        public bool isPlaying { get; private set; }
-
         public MainModule main => new MainModule(this);
 
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
 
         public void Play()
         {
-            isPlaying = true;
         }
 
         /// <summary>

@@ -52,12 +52,10 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public class ParameterOverride<T>
     {
-        public bool overrideState;
         public T value;
 
         public void Override(T x)
         {
-            overrideState = true;
             value = x;
         }
     }
