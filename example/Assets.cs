@@ -333,11 +333,9 @@ public static class Assets
         // swings the nearer hand.
         Robot ai = UnitBody<Robot>("Zombie", zombieProfile, "AI");
         GameObject root = ai.gameObject;
-        root.tag = "AI";
         Add<Zombie>(root);
         RobotBody(ai);
         ai.focusDistance = 2f;
-        ai.spawnableBrain = Config(Child(root, "BrainConfig"), LibAI, "Brain");
         return root;
     }
 
@@ -349,10 +347,8 @@ public static class Assets
     {
         Robot ai = UnitBody<Robot>("Ranged", zombieProfile, "AI");
         GameObject root = ai.gameObject;
-        root.tag = "AI";
         Ranged ranged = Add<Ranged>(root);
         RobotBody(ai);
-        ai.spawnableBrain = Config(Child(root, "BrainConfig"), LibAI, "Brain");
         ai.robotEyes = new[] { Eye(root, "Eye") };
         ranged.rightArm = ai.rightHand.HandAnimator;
         ranged.leftArm = ai.leftHand.HandAnimator;
@@ -380,12 +376,14 @@ public static class Assets
     }
 
     /// <summary>
-    /// A robot's animator and its follows: the body moves to a unit short of the brain and turns
-    /// to face the target.
+    /// A robot's tag, brain, animator and follows: the body moves to a unit short of the brain and
+    /// turns to face the target.
     /// </summary>
     static void RobotBody(Robot robot)
     {
         GameObject root = robot.gameObject;
+        root.tag = "AI";
+        robot.spawnableBrain = Config(Child(root, "BrainConfig"), LibAI, "Brain");
         Add<Animator>(root);
         robot.robotEyes = new CustomRaycast[0];
         Follow move = Add<Follow>(root);
