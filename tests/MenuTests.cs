@@ -92,7 +92,9 @@ public class MenuTests
             Press(1, "Select"), new[] { "wait 3.2" },
             // Back un-readies, then leaves and frees the character; the window stays.
             Press(1, "Back"), Press(1, "Back"), Press(1, "Select"),
-            Press(1, "Select"), Press(2, "Select"), new[] { "wait 3.2" }));
+            Press(1, "Select"), Press(2, "Select"), new[] { "wait 2.5" },
+            // Un-ready and ready again: the warmup counts its full three seconds anew.
+            Press(1, "Back"), Press(1, "Select"), new[] { "wait 2.8" }));
 
         string selection = output.Substring(output.IndexOf("window CharacterSelection"));
         Assert.Equal(new[] { "character Player 1: Ember", "character Player 2: Tide", "character Player 2: Moss", "character Player 2: Tide",
@@ -100,8 +102,10 @@ public class MenuTests
             selection.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("character ")));
         Assert.Contains("text P1Status: Not Ready", selection.Substring(selection.IndexOf("text P1Status: Ready")));
         Assert.Equal(1, output.Split('\n').Count(l => l.StartsWith("window CharacterSelection")));
-        Assert.Equal(1, output.Split('\n').Count(l => l.StartsWith("scene FreeForAll")));
-        Assert.True(output.IndexOf("scene FreeForAll") > output.LastIndexOf("text P2Status: Ready"));
+        Assert.DoesNotContain("scene FreeForAll", output);
+        for (int i = 0; i < 20; i++)
+            EngineHost.Frame();
+        Assert.Equal("FreeForAll", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
         // Player 1 rejoined with the character it had freed; the warmup's end gave the two empty
         // slots their own free characters.

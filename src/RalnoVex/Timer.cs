@@ -6,7 +6,7 @@ namespace RalnoVex
     /// <summary>
     /// Counts countdown up by the frame time while Running and fires
     /// OnTimer when it reaches Time. With Repeat the count wraps and keeps running; otherwise it
-    /// rewinds to 0 and the timer turns Off, so the next StartTimer counts the full Time again.
+    /// rewinds to 0 and the timer turns Off. Every StartTimer counts the full Time from 0.
     /// Setting _state to On starts it on its next Update as StartTimer would. A Time of 0 or less
     /// never fires, so a pooled object with no life time set is not despawned.
     /// </summary>
@@ -44,10 +44,11 @@ namespace RalnoVex
 
         #region Methods
         /// <summary>
-        /// Runs on from the current countdown; call Reset first for a full count.
+        /// Starts a full count from 0.
         /// </summary>
         public void StartTimer()
         {
+            Reset();
             _state = State.Running;
         }
 
