@@ -544,6 +544,8 @@ public static class Assets
         Mesh(root, name);
         Add<Animator>(root);
         Add<AnimationEvents>(root);
+        // The firing clip's second event: the reload sound after each shot.
+        root.AddComponent<AnimationEvents>().method = "ReloadGun";
         Set(gun, "usableTimes", rounds);
         UsableHandling(gun, root);
 

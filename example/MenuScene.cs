@@ -150,6 +150,8 @@ public static class MenuScene
         menu.graphics = Window(windows, "Graphics", false, menu, "SetStateOptions");
         GameObject go = menu.graphics.gameObject;
         menu.toggle_AntiAliasing = Add<TMP_Dropdown>(Child(go, "AntiAliasingDropdown"));
+        // Starts at the profile's default, as the toggles start at theirs.
+        menu.toggle_AntiAliasing.value = new GameProfile.OptionSettings.GraphicSettings().AntiAliasing;
         On(menu.toggle_AntiAliasing.onValueChanged, menu, "set_Graphics_AntiAliasing");
         string[] modes = { "AntiAliasingNone", "AntiAliasingFXAA", "AntiAliasingSMAA", "AntiAliasingTAA" };
         for (int i = 0; i < modes.Length; i++)

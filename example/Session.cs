@@ -68,6 +68,9 @@ public sealed class Session : IDisposable
         Overlaps.Clear();
         Rewired.ReInput.Reset();
         urlsPrinted = EngineHost.OpenedUrls.Count;
+        // Started in an arena: its mode is set as the menu would (arena indices follow the modes).
+        if (scene != Scenes.Menu)
+            Assets.GameProfile.gameMode = (GameProfile.GameMode)scene;
         Load(scene.ToString(CultureInfo.InvariantCulture));
     }
 

@@ -326,6 +326,8 @@ public class MainMenuManager : MonoBehaviour
         // Settings must be initialised before SyncMenuDefaultUIValues reads them at the end of
         // Start.
         GameManager.Instance._gameProfile.InitializeJsonSettings();
+        // The profile outlives the menu; it takes the toggle's state, which starts off.
+        ZombieMode = zombieMode;
 
         // Back input is polled on Rewired players 0 to 3 only; a fifth player's back button is
         // ignored.
@@ -531,6 +533,7 @@ public class MainMenuManager : MonoBehaviour
     public void DeleteUserData()
     {
         PlayerPrefs.DeleteAll();
+        GameManager.Instance._gameProfile.optionSettings.graphicSettings = new GameProfile.OptionSettings.GraphicSettings();
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 

@@ -123,7 +123,7 @@ public class ArenaTests
     [Fact]
     public void TheGoalResourceGlowsWithItsHealthHealsAndBreaksWithoutEndingThePause()
     {
-        Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "wait 5.5",
+        Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5",
             "touch GoalResource Floor 20", "touch GoalResource Floor 20", "wait 2");
         ResourceItem item = Object.FindObjectOfType<ResourceItem>();
         float health = item._despawnSettings._breakableSettings.Health;
@@ -133,7 +133,7 @@ public class ArenaTests
         Assert.InRange(glow.g, 0.57f, 0.62f);
 
         // A break during the pause menu (time scale 0.05) used to slow time to 0.25 under it.
-        string output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "wait 5.5", "key Escape",
+        string output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5", "key Escape",
             "touch GoalResource Floor 20", "touch GoalResource Floor 20", "touch GoalResource Floor 20",
             "touch GoalResource Floor 20", "touch GoalResource Floor 20", "wait 1");
         Assert.Null(Object.FindObjectOfType<ResourceItem>());
@@ -144,14 +144,14 @@ public class ArenaTests
     [Fact]
     public void PauseMenuResumesRematchesAndLeavesAndOnAWinnerOffersOnlyRematch()
     {
-        string output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "wait 1",
+        string output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 1",
             "press 2 Start", "release 2 Start", "click ResumeButton", "frame",
             "press 1 Start", "release 1 Start", "click RematchButton", "wait 0.5",
             "key Escape", "click MainMenuButton");
         string[] seen = output.Substring(At(output, "spawn Player 1")).Split('\n').Where(l => l.StartsWith("timescale") || l.StartsWith("pause") || l.StartsWith("scene")).ToArray();
         Assert.Equal(new[] { "timescale 0.05", "pause shown", "timescale 1", "pause hidden", "timescale 0.05", "pause shown", "scene FreeForAll", "timescale 1", "timescale 0.05", "pause shown", "scene Menu" }, seen);
 
-        output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "wait 5.5",
+        output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5",
             "enter GoalResource ScoreArea1", "wait 2.1", "enter GoalResource ScoreArea1", "wait 2.1", "enter GoalResource ScoreArea1", "wait 4.5");
         Assert.True(At(output, "state Winner") < At(output, "pause shown"));
         GameCanvasManager canvas = GameCanvasManager.Instance;

@@ -59,7 +59,7 @@ public class CombatTests
         Assert.Equal(UsableItem.GrabDrag, gun.Rigid.drag);
         Assert.Null(Object.FindObjectOfType<PlayerShield>());
         Assert.True(gun.GetComponent<Animator>().GetBool("Enable"));
-        Assert.Contains("sound Shot\nammo Gun: 5", output);
+        Assert.Contains("sound Shot\nsound Reload\nammo Gun: 5", output);
         Assert.NotNull(Object.FindObjectOfType<Bullet>());
 
         // Shot empty it clicks; let go, it despawns five seconds later.
@@ -85,13 +85,13 @@ public class CombatTests
     [Fact]
     public void ProjectilesSpawnTheirImpactsAndEffects()
     {
-        string[] paint = { "press 1 Select", "release 1 Select", "wait 6", "enter Player1/Body ItemSwitch" };
         string[] twoPlayers = JoinTwo.Concat(new[] { "wait 6", "enter Player1/Body ItemSwitch" }).ToArray();
+        string[] threePlayers = JoinTwo.Concat(new[] { "press 3 Select", "release 3 Select", "wait 6", "enter Player1/Body ItemSwitch" }).ToArray();
         string shoot = "release 1 \"Hand 1 Use\"";
 
         // A paintball too slow for the wall does nothing; fast, its colour splashes, and a drop
         // leaves a decal under the splash.
-        string output = Play.Run(Scenes.FreeForAll, paint.Concat(GrabAndUse("PaintGun", "frame 2", shoot, "touch Paintball Level/WallLeft 4", "touch Paintball Level/WallLeft 10", "particle PaintSplash Level/Floor", "frame 2")).ToArray());
+        string output = Play.Run(Scenes.FreeForAll, twoPlayers.Concat(GrabAndUse("PaintGun", "frame 2", shoot, "touch Paintball Level/WallLeft 4", "touch Paintball Level/WallLeft 10", "particle PaintSplash Level/Floor", "frame 2")).ToArray());
         Color paintColor = Object.FindObjectOfType<Gun>().firedPrefabs[0].advancedOptions.Color1;
         Liquid splash = Object.FindObjectOfType<Liquid>();
         Assert.Equal(1, Count(output, "effect PaintSplash"));
@@ -102,7 +102,7 @@ public class CombatTests
 
         // Lazer shots glow in the gun's colour; metal needs a harder hit, then sparks with the
         // gun's gradient.
-        output = Play.Run(Scenes.FreeForAll, twoPlayers.Concat(GrabAndUse("LazerGun", "wait 0.3", shoot, "touch LazerBullet Level/Spikes 10", "touch LazerBullet Level/Spikes 20")).ToArray());
+        output = Play.Run(Scenes.Teams, threePlayers.Concat(GrabAndUse("LazerGun", "wait 0.3", shoot, "touch LazerBullet Level/Spikes 10", "touch LazerBullet Level/Spikes 20")).ToArray());
         Gun lazerGun = Object.FindObjectOfType<Gun>();
         Assert.Equal(Color.cyan * 2f, Object.FindObjectOfType<LazerBullet>().meshRenderer.sharedMaterial.GetColor("_EmissionColor"));
         Assert.Equal(1, Count(output, "effect Spark"));

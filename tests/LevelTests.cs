@@ -70,12 +70,12 @@ public class LevelTests
     public void TheItemButtonSpawnsWithoutRepeatsAndResetsWhenTheItemGoes()
     {
         string output = Play.Run(Scenes.FreeForAll, JoinTwo("wait 6",
-            "enter Player1 ItemSwitch", "exit Player1 ItemSwitch", "enter LazerGun ScoreArea1",
-            "enter Player1 ItemSwitch", "press 1 \"Hand 1\"", "frame", "touch Player1/RightHand StickyGun 1", "wait 1"));
+            "enter Player1 ItemSwitch", "exit Player1 ItemSwitch", "enter PaintGun ScoreArea1",
+            "enter Player1 ItemSwitch", "press 1 \"Hand 1\"", "frame", "touch Player1/RightHand Gun 1", "wait 1"));
 
-        InOrder(output, "spawn LazerGun", "switch ItemSwitch: On", "switch ItemSwitch: Off", "spawn StickyGun", "switch ItemSwitch: On", "grab Player 1: StickyGun");
+        InOrder(output, "spawn PaintGun", "switch ItemSwitch: On", "switch ItemSwitch: Off", "spawn Gun", "switch ItemSwitch: On", "grab Player 1: Gun");
         SpawnableItems items = Of<SpawnableItems>("ItemSpawner");
-        Assert.DoesNotContain(items.assetList, a => a.Name == "LazerGun" || a.Name == "StickyGun");
+        Assert.DoesNotContain(items.assetList, a => a.Name == "PaintGun" || a.Name == "Gun");
         // Held: the inactivity timer stands still; the light shows the On colour.
         Assert.Equal(Timer.State.Off, items.timer._state);
         Assert.Equal(0f, items.timer.countdown);
@@ -87,7 +87,7 @@ public class LevelTests
     [Fact]
     public void TheGridMapRaisesAWallForEachCellOfTheLayout()
     {
-        string output = Play.Run(Scenes.Teams, JoinTwo("wait 6", "wait 10.5"));
+        string output = Play.Run(Scenes.Teams, JoinTwo("press 3 Select", "release 3 Select", "wait 6", "wait 10.5"));
 
         InOrder(output, "state Playing", "grid ");
         CustomGrid master = Assets.GridMaster;
@@ -131,7 +131,7 @@ public class LevelTests
     [Fact]
     public void ZonesFollowersAndSpawnersInThePlayground()
     {
-        string output = Play.Run(Scenes.Teams, JoinTwo("wait 6",
+        string output = Play.Run(Scenes.Teams, JoinTwo("press 3 Select", "release 3 Select", "wait 6",
             "enter Player1 ItemSwitch", "press 1 \"Hand 1\"", "frame", "touch Player1/RightHand LazerGun 1", "press 1 \"Hand 1 Use\"", "wait 0.1",
             "enter LazerBullet LayerZone", "enter GoalResource LayerZone", "exit GoalResource LayerZone", "move GoalResource -8 -4 5",
             "enter Grenade Tractor", "move Sign 0 2 -11", "wait 1"));

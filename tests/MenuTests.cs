@@ -158,10 +158,16 @@ public class MenuTests
         EngineHost.PlayerPrefsFolder = prefs;
         PlayerPrefs.SetString("SomeKey", "kept until deleted");
         string output = Play.Run(prefs, Scenes.Menu, Lines(ToMainMenu,
+            new[] { "click OptionsButton", "click GraphicsButton", "wait 0.6", "click BloomToggle", "click AntiAliasingSMAA" },
             new[] { "click OptionsButton", "click DataButton", "click DeleteDataButton", "wait 0.6", "click ContinueButton", "click QuitButton" }));
         Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("scene Menu")));
         Assert.Equal(string.Empty, PlayerPrefs.GetString("SomeKey"));
         Assert.EndsWith("quit", output.TrimEnd());
+        // The graphics options are back at their defaults, in the reloaded menu and after a restart.
+        Assert.False(MainMenuManager.Instance.toggle_Bloom.isOn);
+        Play.Run(prefs, Scenes.Menu, "frame");
+        Assert.False(MainMenuManager.Instance.toggle_Bloom.isOn);
+        Assert.Equal(1, MainMenuManager.Instance.toggle_AntiAliasing.value);
 
         // Zombie mode: a hit on the head breaks it but does not kill the player.
         output = Play.Run(Scenes.Menu, Lines(ToMainMenu,
@@ -170,5 +176,11 @@ public class MenuTests
         Assert.True(GameManager.Instance._gameProfile.zombieMode);
         Assert.Contains("limb Player 1: Head off", output);
         Assert.DoesNotContain("death Player 1", output);
+
+        // Back in the menu the toggle starts off, and so does zombie mode: the next match kills.
+        output = Play.Run(Scenes.Menu, Lines(ToMainMenu,
+            new[] { "click PlayButton", "click ZombieModeToggle", "load FreeForAll", "key Escape", "click MainMenuButton", "wait 0.6", "load FreeForAll" }, Press(1, "Select"),
+            new[] { "wait 0.5", "touch Player1/Head Spikes 30", "wait 0.2" }));
+        Assert.Contains("death Player 1", output);
     }
 }
