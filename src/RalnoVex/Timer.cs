@@ -53,7 +53,7 @@ namespace RalnoVex
         }
 
         /// <summary>
-        /// Pauses: the countdown is kept.
+        /// Stops: the countdown is kept until the next StartTimer or Reset, so nothing resumes it.
         /// </summary>
         public void StopTimer()
         {
