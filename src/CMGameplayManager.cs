@@ -167,12 +167,20 @@ public class CMGameplayManager : MonoBehaviour
 
     /// <summary>
     /// New targets start at weight 0 and get a CMGroupTargetTranslation component set to Add, which
-    /// is registered on SpawnablePrefab.OnDespawn. A null m_Targets is treated as empty.
+    /// is registered on SpawnablePrefab.OnDespawn. A null m_Targets is treated as empty. A target
+    /// still fading out keeps its entry, and its components fade it back in from its weight.
     /// </summary>
     private void AddTargetGroupItem(CinemachineTargetGroup gameplayTargetGroup, Transform add)
     {
         if (add == null)
         {
+            return;
+        }
+
+        if (gameplayTargetGroup.m_Targets != null && gameplayTargetGroup.m_Targets.Any(t => t.target == add))
+        {
+            foreach (CMGroupTargetTranslation fading in add.gameObject.GetComponents<CMGroupTargetTranslation>())
+                fading._translationType = CMGroupTargetTranslation.TranslationType.Add;
             return;
         }
 
@@ -198,7 +206,8 @@ public class CMGameplayManager : MonoBehaviour
 
     /// <summary>
     /// Nothing is removed from m_Targets here; a CMGroupTargetTranslation set to Remove is attached
-    /// to the target instead. Each add or remove attaches another such component.
+    /// to the target instead. Each remove, and each add of a target not in the group,
+    /// attaches another such component.
     /// </summary>
     private void RemoveTargetGroupItem(CinemachineTargetGroup gameplayTargetGroup, Transform remove)
     {

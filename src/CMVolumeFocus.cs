@@ -35,8 +35,8 @@ public class CMVolumeFocus : MonoBehaviour
     private Collider found;
     /// <summary>
     /// The setter decides from the old value, not the new one. If nothing was found before, the
-    /// trigger camera is set up; otherwise the start values come back. Setting null while empty
-    /// therefore triggers again.
+    /// trigger camera is set up; otherwise the start values come back, also when the one found has
+    /// been destroyed since. Setting null while empty therefore triggers again.
     /// </summary>
     public Collider Found
 	{
@@ -45,7 +45,7 @@ public class CMVolumeFocus : MonoBehaviour
 		{
             bool isNewFound = false;
 
-			if (found == null)
+			if (ReferenceEquals(found, null))
 			{
                 isNewFound = true;
             }
@@ -79,19 +79,19 @@ public class CMVolumeFocus : MonoBehaviour
             return;
         }
 
-        if (Found == null)
+        if (ReferenceEquals(Found, null))
         {
             return;
         }
 
-        if (focusTarget == null)
+        if (ReferenceEquals(focusTarget, null))
         {
             return;
         }
 
-        // A disabled target counts as leaving. isRemoving keeps a delayed removal from being
-        // queued every frame.
-        if(!focusTarget.gameObject.activeInHierarchy)
+        // A disabled or destroyed target counts as leaving. isRemoving keeps a delayed removal from
+        // being queued every frame.
+        if(Found == null || focusTarget == null || !focusTarget.gameObject.activeInHierarchy)
 		{
             if(unfocusDelay == 0)
 			{
@@ -123,13 +123,13 @@ public class CMVolumeFocus : MonoBehaviour
         }
 
         // During a pending delayed removal, new entries are ignored so the restore cannot be
-        // undone.
+        // undone; so are they while a destroyed one awaits its removal in Update.
         if(isRemoving)
 		{
             return;
 		}
 
-        if (Found == null)
+        if (ReferenceEquals(Found, null))
         {
             // The focus target must be set before Found, because the setter applies it to Follow
             // and LookAt.

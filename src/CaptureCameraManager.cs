@@ -188,9 +188,9 @@ public class CaptureCameraManager : MonoBehaviour
             IsTargetFollow = !IsTargetFollow;
         }
 
-        // The cursor is relocked every frame whether or not free look is on, so anything else that
-        // unlocks it is overridden.
-        if (lockCursor)
+        // While free look is on, the cursor is relocked every frame, so anything else that unlocks
+        // it is overridden.
+        if (lockCursor && IsEnabled)
         {
             Cursor.lockState = CursorLockMode.Locked;
             Cursor.visible = false;
@@ -260,12 +260,12 @@ public class CaptureCameraManager : MonoBehaviour
         if (rewiredPlayer.GetButton(Player.buttonHand1))
         {
             // Unscaled time keeps zoom, focus and flight working when time scale is 0; at 5 per
-            // second and a 0.02 s fixed step that is 0.1 degrees per frame.
-            FOV += fovSensitivity * Time.fixedUnscaledDeltaTime;
+            // second and a 0.02 s frame that is 0.1 degrees per frame.
+            FOV += fovSensitivity * Time.unscaledDeltaTime;
         }
         if (rewiredPlayer.GetButton(Player.buttonHand2))
         {
-            FOV -= fovSensitivity * Time.fixedUnscaledDeltaTime;
+            FOV -= fovSensitivity * Time.unscaledDeltaTime;
         }
         virtualCamera.m_Lens.FieldOfView = Mathf.Clamp(FOV, 1.0f, 160.0f);
 
@@ -274,11 +274,11 @@ public class CaptureCameraManager : MonoBehaviour
         float focusPos = Vector3.Distance(virtualCamera.transform.position, focus.transform.position);
         if (rewiredPlayer.GetButton(Player.buttonHand1Use))
         {
-            focusPos += focusSensitivity * Time.fixedUnscaledDeltaTime;
+            focusPos += focusSensitivity * Time.unscaledDeltaTime;
         }
         if (rewiredPlayer.GetButton(Player.buttonHand2Use))
         {
-            focusPos -= focusSensitivity * Time.fixedUnscaledDeltaTime;
+            focusPos -= focusSensitivity * Time.unscaledDeltaTime;
         }
         // This overrides the SetActive above, so the focus marker is visible only while a focus
         // button is held.
@@ -286,9 +286,8 @@ public class CaptureCameraManager : MonoBehaviour
         focusPos = Mathf.Clamp(focusPos, 0.0f, 100.0f);
         focus.transform.localPosition = new Vector3(0, 0, focusPos); 
         
-        // Speed becomes distance per frame, for example 10 m/s times a 0.02 s fixed step gives 0.2
-        // m.
-        speed *= Time.fixedUnscaledDeltaTime;
+        // Speed becomes distance per frame, for example 10 m/s times a 0.02 s frame gives 0.2 m.
+        speed *= Time.unscaledDeltaTime;
 
         float translationZ = rewiredPlayer.GetAxisRaw(Player.buttonMoveVertical) * speed;
         float translationX = rewiredPlayer.GetAxisRaw(Player.buttonMoveHorizontal) * speed;
@@ -327,6 +326,10 @@ public class CaptureCameraManager : MonoBehaviour
 
     private void EnableNoClip()
     {
+        // OnEnable and Start both enable free look when it starts on; the second call finds it on
+        // and keeps the kinematic flag the first one recorded.
+        if (virtualCamera.Priority == 1000) { return; }
+
         virtualCamera.Priority = 1000;
 
         if (GameManager.Instance != null)

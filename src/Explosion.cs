@@ -21,6 +21,8 @@ public class Explosion : SpawnablePrefab
     public void Explode()
     {
         spawnables.Clear();
+        // The previous explosion's last part, which every new part ignores.
+        Transform previousLast = lastSpawned;
         
         for (int i = 0; i < explosionPrefabs.Count; i++)
         {
@@ -42,9 +44,9 @@ public class Explosion : SpawnablePrefab
                 }
 
                 // lastSpawned survives between calls, linking consecutive explosions.
-                if (lastSpawned != null)
+                if (previousLast != null)
                 {
-                    Collider lastSpawnedCollider = lastSpawned.gameObject.GetComponent<Collider>();
+                    Collider lastSpawnedCollider = previousLast.gameObject.GetComponent<Collider>();
                     if (lastSpawnedCollider != null)
                     {
                         Physics.IgnoreCollision(spawnedCollider, lastSpawnedCollider);

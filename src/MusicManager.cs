@@ -50,10 +50,11 @@ public class MusicManager : MonoBehaviour
 
     private void Update()
     {
-        // Only the high layer is watched, and only in High, so lower states never change the set.
+        // Only the high layer is watched, and only in High, so lower states never change the set;
+        // a set with no high clip has no end to watch.
         if (MusicState == State.High)
         {
-            if (!highAudioSource.isPlaying)
+            if (!highAudioSource.isPlaying && highAudioSource.clip != null)
             {
                 SetupGroupTrack();
             }

@@ -130,7 +130,7 @@ public class PlayerSpawn : MonoBehaviour
             }
             // In survival during play or after a winner the slot text is blanked, even while the
             // timer runs.
-            if (!ValidatePlayerSpawnText())
+            if (!ValidatePlayerSpawnText() && GameCanvasManager.Instance != null)
             {
                 GameCanvasManager.Instance.PlayersText[(int)PlayerID].SetText("");
             }

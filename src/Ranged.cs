@@ -20,8 +20,11 @@ public class Ranged : MonoBehaviour
 
     void Update()
     {
-        // Hands are cleared every frame first, so any early return below leaves both hands unused.
+        // Hands and arms are cleared every frame first, so any early return below leaves both hands
+        // unused and both arms closed.
         DisableHands();
+        rightArm.SetBool("Enable", false);
+        leftArm.SetBool("Enable", false);
 
         // Within first layer;
         if (ai.Dead)
@@ -58,8 +61,7 @@ public class Ranged : MonoBehaviour
             DisableHands();
         }
 
-        // Runs only once the target checks above have passed, so arms keep their last Enable state
-        // while the AI has no threat.
+        // Runs only once the target checks above have passed; until then the arms stay closed.
         if (!ai.Dead)
         {
             // Check for line of sight;

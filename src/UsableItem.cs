@@ -157,7 +157,8 @@ public class UsableItem : Usable
         UnitPartFocus = null;
         UnitPartsGrabbing.Clear();
 
-        // Follow exists only when UseHandling was set in Start, so it can be null here.
+        // Follow exists only when UseHandling was set in Start, so it can be null here and in the
+        // handling methods below.
         if (_handling.Follow != null)
             _handling.Follow.Enable = false;
             
@@ -171,8 +172,8 @@ public class UsableItem : Usable
     {
         base.Start();
 
-        // The layers and the Follow component are set only when handling is used, so the methods
-        // that touch _handling.Follow expect UseHandling to be on.
+        // The layers and the Follow component are set only when handling is used; without it the
+        // item is focused and grabbed with nothing pulling it.
         if (_handling.UseHandling)
         {
             leftHandLayer = LayerMask.NameToLayer(handling.LeftHandLayer.ToString());
@@ -222,11 +223,14 @@ public class UsableItem : Usable
             _handling.Follow.UsePositionOffsetWithRotate = false;
         }
 
-        // The highlighter is added in Start, so the OnSpawned flash is skipped until Start has
-        // run, which is why it checks for null.
-        _highlight._highlighter = gameObject.AddComponent<Highlighter>();
-        _highlight._highlighter.seeThrough = _highlight.SeeThrough;
-        _highlight._highlighter.FlashingOn(_highlight.DefaultColor, new Color(_highlight.DefaultColor.r, _highlight.DefaultColor.g, _highlight.DefaultColor.b, _highlight.DefaultColor.a / 4), _highlight.FlashingFrequency);
+        // The highlighter is added in Start, and only with UseHighlight, so the OnSpawned flash
+        // and the others check for null.
+        if (_highlight.UseHighlight)
+        {
+            _highlight._highlighter = gameObject.AddComponent<Highlighter>();
+            _highlight._highlighter.seeThrough = _highlight.SeeThrough;
+            _highlight._highlighter.FlashingOn(_highlight.DefaultColor, new Color(_highlight.DefaultColor.r, _highlight.DefaultColor.g, _highlight.DefaultColor.b, _highlight.DefaultColor.a / 4), _highlight.FlashingFrequency);
+        }
     }
 
     public override void Update()
@@ -389,7 +393,8 @@ public class UsableItem : Usable
 
         // Follow pulls the item toward the unit's central transform, or toward its first rigidbody
         // if there is none.
-        _handling.Follow.Enable = true;
+        if (_handling.Follow != null)
+            _handling.Follow.Enable = true;
 
         Rigid.drag = FocusDrag;
 
@@ -409,14 +414,17 @@ public class UsableItem : Usable
                 break;
         }
 
-        if (UnitPartFocus.unit.centralTransform != null)
+        if (_handling.Follow != null)
         {
-            _handling.Follow.TargetTransform = UnitPartFocus.unit.centralTransform;
-        }
+            if (UnitPartFocus.unit.centralTransform != null)
+            {
+                _handling.Follow.TargetTransform = UnitPartFocus.unit.centralTransform;
+            }
 
-        else
-        {
-            _handling.Follow.TargetTransform = UnitPartFocus.unit.unitRigidbodys[0].transform;
+            else
+            {
+                _handling.Follow.TargetTransform = UnitPartFocus.unit.unitRigidbodys[0].transform;
+            }
         }
 
         if (_highlight._highlighter != null)
@@ -430,11 +438,13 @@ public class UsableItem : Usable
     {
         UnitPartFocus = null;
         
-        _handling.Follow.Enable = false;
+        if (_handling.Follow != null)
+            _handling.Follow.Enable = false;
 
         gameObject.layer = StartLayer;
 
-        _handling.Follow.TargetTransform = null;
+        if (_handling.Follow != null)
+            _handling.Follow.TargetTransform = null;
 
         Rigid.drag = DefaultDrag;
 
@@ -459,7 +469,8 @@ public class UsableItem : Usable
 
         // While held, the hand's stick moves the item, so Follow is turned off to keep it from
         // pulling against the hand.
-        _handling.Follow.Enable = false;
+        if (_handling.Follow != null)
+            _handling.Follow.Enable = false;
 
         Rigid.drag = GrabDrag;
 
@@ -481,7 +492,8 @@ public class UsableItem : Usable
             attack.SetActive(false);
         }
 
-        _handling.Follow.Enable = false;
+        if (_handling.Follow != null)
+            _handling.Follow.Enable = false;
 
         Rigid.drag = DefaultDrag;
 

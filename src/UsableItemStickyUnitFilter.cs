@@ -55,10 +55,13 @@ public class UsableItemStickyUnitFilter : MonoBehaviour
 
     private void Usable_OnIsUsingEvent(Usable usable)
     {
-        if (usable == targetUsable && !used)
+        // foundUnit is set only by a use-hand event of the hand focusing the item, so a using event
+        // may come with no unit known yet; the filter then waits for one.
+        if (usable == targetUsable && !used && foundUnit != null)
         {
-            // foundUnit is set only by a use-hand event, so a using event that arrives first finds
-            // it null.
+            // Each use filters out its own user only, replacing the last user's entries.
+            targetSSS._filterProperties._gameObjectFilter.Clear();
+
             for (int i = 0; i < foundUnit.unitRigidbodys.Count; i++)
             {
                 var f1 = new SSS.FilterProperties.GameObjectFilter();

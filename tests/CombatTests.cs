@@ -71,6 +71,13 @@ public class CombatTests
         Play.Run(Scenes.Survival, empty.Concat(new[] { "wait 5.2" }).ToArray());
         Assert.Null(Object.FindObjectOfType<Gun>());
 
+        // Without handling it is focused, grabbed, let go and despawned all the same, with nothing
+        // pulling it.
+        output = Play.RunWith(() => Assets.ItemLibrary.Assets.Single(a => a.AssetName == "Gun").Prefab.GetComponent<Gun>()._handling.UseHandling = false,
+            Scenes.Survival, empty.Concat(new[] { "wait 5.2" }).ToArray());
+        InOrder(output, "grab Player 1: Gun", "release Player 1: Gun");
+        Assert.Null(Object.FindObjectOfType<Gun>());
+
         // A grenade goes off once however often it is used, and no longer sticks to its user.
         output = Play.Run(Scenes.Teams, spawn.Concat(GrabAndUse("Grenade", "frame 2", "release 1 \"Hand 1 Use\"", "press 1 \"Hand 1 Use\"", "frame 2", "touch Grenade Player1/Body 1")).ToArray());
         Assert.Equal((1, 1), (Count(output, "effect Explosion"), Count(output, "effect Flash")));
@@ -78,8 +85,14 @@ public class CombatTests
         Assert.Equal((8f, new Color(1f, 0.6f, 0.2f, 1f)), (flash.range, flash.color));
         Player player = Object.FindObjectOfType<Player>();
         SSS stick = player.rightHand.HandStick.ConnectedObjectDataLists[0]._gameObject.GetComponent<SSS>();
-        Assert.Equal(player.unitRigidbodys.Select(r => r.gameObject), stick._filterProperties._gameObjectFilter.Select(f => f._gameObject).Distinct());
+        Assert.Equal(player.unitRigidbodys.Select(r => r.gameObject), stick._filterProperties._gameObjectFilter.Select(f => f._gameObject));
         Assert.DoesNotContain(stick.ConnectedObjectDataLists, d => d._gameObject.name == "Body");
+
+        // Held and then stuck to a wall too, the hand focuses the wall; the grenade goes off all the
+        // same, with no user to leave out.
+        output = Play.Run(Scenes.Teams, spawn.Concat(new[] { "move Grenade -5 0 0", "press 1 \"Hand 1\"", "frame", "touch Player1/RightHand Grenade 1",
+            "frame 2", "touch Player1/RightHand Level/WallLeft 1", "frame 2", "press 1 \"Hand 1 Use\"", "frame 2" }).ToArray());
+        Assert.Equal(1, Count(output, "effect Explosion"));
     }
 
     [Fact]

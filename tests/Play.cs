@@ -21,9 +21,24 @@ public static class Play
     /// </summary>
     public static string Run(string prefsFolder, int scene, params string[] lines)
     {
+        return Run(prefsFolder, null, scene, lines);
+    }
+
+    /// <summary>
+    /// As Run, with the assets (made anew after the engine's reset) changed by setup before the
+    /// scene is built, as a level designer would set them.
+    /// </summary>
+    public static string RunWith(Action setup, int scene, params string[] lines)
+    {
+        return Run(null, setup, scene, lines);
+    }
+
+    static string Run(string prefsFolder, Action setup, int scene, string[] lines)
+    {
         EngineHost.Reset();
         EngineHost.PlayerPrefsFolder = prefsFolder ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(1);
+        setup?.Invoke();
         StringWriter output = new StringWriter();
         using (Session session = new Session(output))
         {

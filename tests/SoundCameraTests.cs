@@ -50,6 +50,10 @@ public class SoundCameraTests
         Assert.True(music.highAudioSource.isPlaying);
         Assert.InRange(music.highAudioSource.time, 0.01f, 0.2f);
         Assert.Equal(music.mildAudioSource.time, music.highAudioSource.time, 3);
+
+        // A set with no high stem plays on in High instead of starting over every frame.
+        Play.RunWith(() => Array.ForEach(Assets.MusicLibrary.GroupTracks, set => set.HighTrack = null), Scenes.FreeForAll, TwoPlayersPlaying);
+        Assert.True(MusicManager.Instance.mildAudioSource.time > 5f);
     }
 
     [Fact]
@@ -117,6 +121,18 @@ public class SoundCameraTests
         Frames(4.1f);
         Assert.DoesNotContain(group.m_Targets, t => t.target == null || t.target.name == "TargetGhost(Clone)");
         Assert.DoesNotContain(Object.FindObjectsOfType<CMGroupTargetTranslation>(), t => t.name == "TargetGhost(Clone)");
+
+        // Back before it has faded out, the player fades in again and stays in the group.
+        Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "wait 1", "touch Player1/Head Spikes 40",
+            "wait 3.2", "press 1 Select", "release 1 Select", "wait 5.2");
+        Assert.Equal(1f, Assert.Single(CMGameplayManager.Instance.gameplayTargetGroup.m_Targets).weight);
+
+        // A player destroyed inside the volume counts as leaving it.
+        Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "wait 1", "enter Player1/Body SlowMotionZone");
+        CMVolumeFocus volume = Object.FindObjectOfType<CMVolumeFocus>();
+        Object.Destroy(Object.FindObjectOfType<Player>().gameObject);
+        Frames(0.1f);
+        Assert.Equal((0, 1f), (volume.volumeCamera.Priority, Time.timeScale));
     }
 
     [Fact]
@@ -158,5 +174,19 @@ public class SoundCameraTests
         // F11 looked at what the ray touched then: the spawn shield around player 1.
         Assert.Equal("PlayerShield(Clone)", capture.virtualCamera.LookAt.name);
         Assert.True(Camera.main.GetComponent<HighlightingRenderer>().enabled);
+
+        // A rig that starts in free look, as it does by default, on a body gives the body back
+        // movable when free look ends.
+        GameObject rig = new GameObject("Rig");
+        rig.SetActive(false);
+        Rigidbody body = rig.AddComponent<Rigidbody>();
+        capture = rig.AddComponent<CaptureCameraManager>();
+        capture.virtualCamera = rig.AddComponent<CinemachineVirtualCamera>();
+        capture.focus = new GameObject("RigFocus").transform;
+        capture.focusObject = new GameObject("RigMarker");
+        rig.SetActive(true);
+        Frames(0.04f);
+        capture.enabled = false;
+        Assert.False(body.isKinematic);
     }
 }

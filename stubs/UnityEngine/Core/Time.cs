@@ -15,8 +15,6 @@ namespace UnityEngine
         /// Scaled time of this frame; inside FixedUpdate the fixed step length, as in Unity.
         public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        /// The fixed step in unscaled time (the frame step while time is stopped).
-        public static float fixedUnscaledDeltaTime => timeScale > 0f ? fixedDeltaTime / timeScale : EngineHost.FrameSeconds;
         public static float time => s_Time;
 
         internal static void Reset()
