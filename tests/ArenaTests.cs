@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using RalnoVex;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ArenaTests
 {
@@ -31,6 +35,14 @@ public class ArenaTests
     }
 
     static ScoreArea Area(string name) => Object.FindObjectsOfType<ScoreArea>().Single(a => a.name == name);
+
+    static GameObject ResourcePrefab() => Assets.PrefabLibraries.SelectMany(l => l.Assets).Single(a => a.AssetName == "GoalResource").Prefab;
+
+    /// <summary>
+    /// Handlers that destroyed components of kind T left on a static event.
+    /// </summary>
+    static int Stale<T>(Type type, string eventName) where T : Object =>
+        ((Delegate)type.GetField(eventName, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))?.GetInvocationList().Count(d => d.Target is T o && o == null) ?? 0;
 
     [Fact]
     public void PlayersJoinWarmUpPlayAndRespawnAfterTheDelay()
@@ -139,6 +151,46 @@ public class ArenaTests
         Assert.Null(Object.FindObjectOfType<ResourceItem>());
         Assert.DoesNotContain("timescale 0.25", output);
         Assert.Equal(0.05f, Time.timeScale, 3);
+
+        // Set to go at a hard hit and to break at its first drain, a hard hit despawns it once: it
+        // does not break after going, and comes back two seconds later.
+        output = Play.RunWith(() =>
+        {
+            ResourcePrefab().GetComponent<ResourceItem>()._despawnSettings.DespawnImpactVelocity = 10f;
+            ResourcePrefab().GetComponent<ResourceItem>()._despawnSettings._breakableSettings.DrainValue = 2f;
+        }, Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5", "touch GoalResource Floor 20", "wait 2.5");
+        Assert.DoesNotContain("timescale 0.25", output);
+        Assert.Equal(2, Count(output, "spawn GoalResource"));
+
+        // Grown in when it spawns, it ends at its own size.
+        Play.RunWith(() =>
+        {
+            ResourcePrefab().transform.localScale = Vector3.one * 0.5f;
+            ResourcePrefab().GetComponent<ResourceItem>()._spawnSettings.Hydrate = true;
+        }, Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 7");
+        Assert.Equal(0.5f, Object.FindObjectOfType<ResourceItem>().transform.localScale.x, 3);
+    }
+
+    /// <summary>
+    /// The resource carries a looping effect and a looping sound, each spawned with it: after it
+    /// scores and comes back, both loop again. Leaving the level leaves no handler behind.
+    /// </summary>
+    [Fact]
+    public void ConfigsOnAPooledObjectLoopInEachLifeAndLeaveWithTheirLevel()
+    {
+        string output = Play.RunWith(() =>
+        {
+            SpawnablePrefabConfig glint = Assets.Config(Build.Child(ResourcePrefab(), "Glint"), Assets.LibEffects, "Impact");
+            glint.SpawnOnSpawned = glint.Loop = true;
+            SpawnableSoundConfig hum = Assets.SoundConfig(ResourcePrefab(), "Hum", "Switch");
+            hum.SpawnOnSpawned = hum.Loop = true;
+        }, Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5",
+            "enter GoalResource ScoreArea1", "wait 4.5", "load 0");
+        string second = output.Substring(At(output, "score Player 1: 1"));
+        Assert.True(Count(second, "effect Impact") >= 3, second);
+        Assert.True(Count(second, "sound Switch") >= 3, second);
+
+        Assert.Equal((0, 0), (Stale<SpawnablePrefabConfig>(typeof(SpawnablePrefab), "OnDespawn"), Stale<SpawnableSoundConfig>(typeof(SpawnableSound), "OnDespawn")));
     }
 
     [Fact]

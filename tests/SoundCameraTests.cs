@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -98,6 +99,21 @@ public class SoundCameraTests
         Assert.True(wind.isPlaying);
         Assert.Equal(0f, wind.spatialBlend);
         Assert.Same(Assets.Group2D, wind.outputAudioMixerGroup);
+
+        // An empty slot before the library in the manager's list hides none of its sounds, and its
+        // index points at it.
+        output = Play.RunWith(() => Assets.SoundLibraries.Insert(0, null), Scenes.FreeForAll, "wait 11");
+        Assert.Contains("sound Switch", output);
+        AssetSoundManager sounds = AssetSoundManager.Instance;
+        Assert.Same(sounds.FindLibrary(Assets.LibSounds), sounds.FindLibrary(sounds.FindLibraryIndex(Assets.LibSounds)));
+
+        // Drawn at random from a list, a sound set to be parented is parented too.
+        click = Build.Find("SpeakerClick").GetComponent<SpawnableSoundConfig>();
+        click._spawnType = SpawnableSoundConfig.SpawnType.RandomAssetFromList;
+        click.AssetNames = new List<string> { "Switch" };
+        click.Parent = true;
+        click.SimplySpawn();
+        Assert.Same(click.transform, click.LastSpawned.parent);
     }
 
     [Fact]

@@ -106,7 +106,7 @@ namespace RalnoVex
         }
         public AssetPrefabLibrary FindLibrary(string libraryName)
         {
-            // A null entry stops the search, so libraries listed after it are never found by name.
+            // Empty slots are passed over, so libraries listed after one are still found by name.
             foreach (AssetPrefabLibrary library in AssetLibrarys)
             {
                 if (library != null)
@@ -117,7 +117,7 @@ namespace RalnoVex
                     }
                 }
                 else
-                    return null;
+                    continue;
             }
             return null;
         }
@@ -134,8 +134,8 @@ namespace RalnoVex
 
         }
         /// <summary>
-        /// The index counts only non-null entries, and 0 is also returned when the name is missing,
-        /// so a result of 0 is ambiguous.
+        /// The index is the library's place in the list, empty slots included, as FindLibrary(int)
+        /// reads it; 0 is also returned when the name is missing, so a result of 0 is ambiguous.
         /// </summary>
         public int FindLibraryIndex(string libraryName)
         {
@@ -151,7 +151,7 @@ namespace RalnoVex
                     libraryIndex++;
                 }
                 else
-                    return 0;
+                    libraryIndex++;
             }
             return 0;
         }

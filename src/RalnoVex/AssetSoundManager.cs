@@ -107,7 +107,7 @@ namespace RalnoVex
                         }
                     }
                     else
-                        return null;
+                        continue;
                 }
             return null;
         }
@@ -124,8 +124,8 @@ namespace RalnoVex
 
         }
         /// <summary>
-        /// The index counts only non-null entries, and 0 is also returned when the name is missing,
-        /// so a result of 0 is ambiguous.
+        /// The index is the library's place in the list, empty slots included, as FindLibrary(int)
+        /// reads it; 0 is also returned when the name is missing, so a result of 0 is ambiguous.
         /// </summary>
         public int FindLibraryIndex(string libraryName)
         {
@@ -141,7 +141,7 @@ namespace RalnoVex
                     libraryIndex++;
                 }
                 else
-                    return 0;
+                    libraryIndex++;
             }
             return 0;
         }

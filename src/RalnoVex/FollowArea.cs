@@ -41,7 +41,7 @@ namespace RalnoVex
 
                 // Duplicate guard: OnTriggerStay fires every physics step while the collider stays
                 // inside, so without this check a new Follow would be added each step.
-                if (!list.Any(x => x.gameObject == test))
+                if (!list.Any(x => x == test))
                 {
                     Follow follow = test.AddComponent<Follow>();
                     follow._translateType = Follow.TranslateType.Both;
@@ -95,14 +95,16 @@ namespace RalnoVex
         }
 
         /// <summary>
-        /// Removes only the Follow component; the GameObjects stay in the scene. Clearing the list
-        /// lets the same objects be picked up again once the zone is re-enabled.
+        /// Removes only the Follow component; the GameObjects stay in the scene, and those destroyed
+        /// meanwhile are passed over. Clearing the list lets the same objects be picked up again
+        /// once the zone is re-enabled.
         /// </summary>
         private void CleanUp()
         {
             foreach (GameObject gameObject in list)
             {
-                Destroy(gameObject.GetComponent<Follow>());
+                if (gameObject != null)
+                    Destroy(gameObject.GetComponent<Follow>());
             }
             list.Clear();
         }

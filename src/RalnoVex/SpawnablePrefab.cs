@@ -10,8 +10,7 @@ namespace RalnoVex
     public class SpawnSettings
     {
         /// <summary>
-        /// Hydrate makes a spawn start at 0.1 scale and grow toward Vector3.one, not toward the
-        /// cached start scale.
+        /// Hydrate makes a spawn start at 0.1 scale and grow toward the cached start scale.
         /// </summary>
         [SerializeField] [Header("Hydrate Settings")] private bool hydrate; public bool Hydrate { get => hydrate; set => hydrate = value; }
         [SerializeField] private float hydrateSpeed = 8f; public float HydrateSpeed { get => hydrateSpeed; set => hydrateSpeed = value; }
@@ -333,8 +332,8 @@ namespace RalnoVex
             if (collisionVelocity > _despawnSettings.DespawnImpactVelocity)
                 DespawnThis();
 
-            // Breakables
-            if (_despawnSettings._breakableSettings.Enable)
+            // Breakables, unless the hit above has already despawned it
+            if (_despawnSettings._breakableSettings.Enable && gameObject.activeSelf)
             {
                 // The material lookup decides the break threshold; with no match, the library's
                 // DefaultVelocity is used.
@@ -424,15 +423,13 @@ namespace RalnoVex
                 {
                     if (_spawnSettings.Hydrate)
                     {
-                        // Lerp never reaches one exactly; at 0.99 it snaps to one and sets the
-                        // flag, so growing stops.
-                        if (transform.localScale.x < 0.99f)
-                            transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, _spawnSettings.HydrateSpeed * Time.deltaTime);
+                        // Lerp never reaches the start scale exactly; at 99% of it it snaps to the
+                        // start scale and sets the flag, so growing stops.
+                        if (transform.localScale.x < StartScale.x * 0.99f)
+                            transform.localScale = Vector3.Lerp(transform.localScale, StartScale, _spawnSettings.HydrateSpeed * Time.deltaTime);
                         else
                         {
-                            // Grows to unit scale, not StartScale, so prefabs with another scale
-                            // end up the wrong size when Hydrate is on.
-                            transform.localScale = Vector3.one;
+                            transform.localScale = StartScale;
                             _spawnSettings.HydrateFlag = true;
                         }
                     }

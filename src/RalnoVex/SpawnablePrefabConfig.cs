@@ -190,7 +190,10 @@ namespace RalnoVex
         public void Start()
         {
             // The handler is subscribed to a static event, so it hears the despawn of every
-            // SpawnablePrefab. It filters on LastSpawned. It is removed only in OnDespawned.
+            // SpawnablePrefab. It filters on LastSpawned. It is removed in OnDespawned and
+            // OnDestroy, and added again on each spawn of a pooled object that carries it; removing
+            // it first keeps it from being added twice.
+            SpawnablePrefab.OnDespawn -= SpawnablePrefab_OnDespawn;
             SpawnablePrefab.OnDespawn += SpawnablePrefab_OnDespawn;
 
             if (SpawnOnStart)
@@ -203,6 +206,9 @@ namespace RalnoVex
         // Spawn On Spawned
         public void OnSpawned()
         {
+            SpawnablePrefab.OnDespawn -= SpawnablePrefab_OnDespawn;
+            SpawnablePrefab.OnDespawn += SpawnablePrefab_OnDespawn;
+
             if (SpawnOnSpawned)
             {
                 SpawnFromConfig();
@@ -220,6 +226,11 @@ namespace RalnoVex
             {
                 SpawnFromConfig();
             }
+        }
+
+        private void OnDestroy()
+        {
+            SpawnablePrefab.OnDespawn -= SpawnablePrefab_OnDespawn;
         }
 
         // can be used to have a parent object spawn some objects with this config
@@ -296,9 +307,10 @@ namespace RalnoVex
 
                 case SpawnType.RandomAssetFromLibrary:
                     // Random.Range with int bounds excludes the maximum. A library of 4 assets
-                    // gives an index from 0 to 3. An empty library gives 0, which SpawnFromLibrary
-                    // rejects with a warning.
-                    LastSpawned = SpawnFromLibrary(UnityEngine.Random.Range(0, AssetPrefabManager.Instance.FindLibrary(LibraryName).Assets.Count));
+                    // gives an index from 0 to 3. An empty or missing library gives 0, which
+                    // SpawnFromLibrary rejects with a warning.
+                    AssetPrefabLibrary randomLibrary = AssetPrefabManager.Instance.FindLibrary(LibraryName);
+                    LastSpawned = SpawnFromLibrary(UnityEngine.Random.Range(0, randomLibrary != null ? randomLibrary.Assets.Count : 0));
                     break;
 
                 case SpawnType.RandomAssetFromList:
@@ -307,17 +319,19 @@ namespace RalnoVex
                     // copies this transform's rotation.
                     SetupRandomRotation();
 
-                    // An empty AssetNames list makes the upper bound 0. Indexing the list then
-                    // throws.
-                    string rndAssetName = AssetNames[UnityEngine.Random.Range(0, AssetNames.Count)];
+                    // An empty AssetNames list gives no name, which is then not found.
+                    string rndAssetName = AssetNames.Count > 0 ? AssetNames[UnityEngine.Random.Range(0, AssetNames.Count)] : null;
                     AssetPrefabLibrary.Asset asset = AssetPrefabManager.Instance.FindAsset(LibraryName, rndAssetName);
 
                     if (asset != null)
                     {
-                        // Uses the static overload, which does not parent the object even when
-                        // Parent is set. The event is raised here because that overload never
-                        // raises it.
+                        // Uses the static overload, which neither parents the object nor raises
+                        // the event, so both are done here.
                         LastSpawned = Spawn(LibraryName, asset.AssetName, this.transform.position, this.transform.rotation);
+                        if (Parent)
+                        {
+                            LastSpawned.SetParent(this.transform, true);
+                        }
                         SpawnFromPrefabConfig(this);
 
                     }
@@ -449,8 +463,8 @@ namespace RalnoVex
         }
 
         /// <summary>
-        /// Same as the overload above, but at the given pose. The library must exist, because it is
-        /// dereferenced with no null check.
+        /// Same as the overload above, but at the given pose; a missing library gets the missing
+        /// asset's warning.
         /// </summary>
         public Transform SpawnFromLibrary(int index, Vector3 position, Quaternion rotation)
         {
@@ -467,7 +481,7 @@ namespace RalnoVex
             AssetPrefabLibrary libary = AssetPrefabManager.Instance.FindLibrary(LibraryName);
             AssetPrefabLibrary.Asset asset = null;
 
-            if (libary.Assets.Count > index)
+            if (libary != null && libary.Assets.Count > index)
             {
                 asset = libary.Assets[index];
             }
@@ -486,7 +500,7 @@ namespace RalnoVex
             }
             else
             {
-                Debug.LogWarning(string.Format("'{0}'->Library:'{1}'->Asset:'{2}' not found!", gameObject.name, libary.name, AssetName));
+                Debug.LogWarning(string.Format("'{0}'->Library:'{1}'->Asset:'{2}' not found!", gameObject.name, LibraryName, AssetName));
             }
 
             return null;

@@ -133,7 +133,10 @@ namespace RalnoVex
         public void Start()
         {
             // Subscribes to a static event that is raised for every SpawnableSound. The handler
-            // filters on LastSpawned.
+            // filters on LastSpawned. It is removed in OnDespawned and OnDestroy, and added again
+            // on each spawn of a pooled object that carries it; removing it first keeps it from
+            // being added twice.
+            SpawnableSound.OnDespawn -= SpawnableSound_OnDespawn;
             SpawnableSound.OnDespawn += SpawnableSound_OnDespawn;
 
             if (SpawnOnStart)
@@ -146,6 +149,9 @@ namespace RalnoVex
         // Spawn On Spawned
         public void OnSpawned()
         {
+            SpawnableSound.OnDespawn -= SpawnableSound_OnDespawn;
+            SpawnableSound.OnDespawn += SpawnableSound_OnDespawn;
+
             if (SpawnOnSpawned)
             {
                 SpawnFromConfig();
@@ -162,6 +168,11 @@ namespace RalnoVex
             {
                 SpawnFromConfig();
             }
+        }
+
+        private void OnDestroy()
+        {
+            SpawnableSound.OnDespawn -= SpawnableSound_OnDespawn;
         }
 
         // can be used to have a parent object spawn some objects with this config
@@ -221,22 +232,27 @@ namespace RalnoVex
 
  
                 case SpawnType.RandomAssetFromLibrary:
-                    // The library must exist and be non-empty. A missing library throws here. An
-                    // empty one yields index 0, which is then rejected with a warning.
-                    SpawnFromLibrary(UnityEngine.Random.Range(0, AssetSoundManager.Instance.FindLibrary(LibraryName).Assets.Count), volume);
+                    // An empty or missing library yields index 0, which is then rejected with a
+                    // warning.
+                    AssetSoundLibrary randomLibrary = AssetSoundManager.Instance.FindLibrary(LibraryName);
+                    SpawnFromLibrary(UnityEngine.Random.Range(0, randomLibrary != null ? randomLibrary.Assets.Count : 0), volume);
                     break;
 
                 case SpawnType.RandomAssetFromList:
 
-                    // An empty AssetNames list throws here.
-                    string rndAssetName = AssetNames[UnityEngine.Random.Range(0, AssetNames.Count)];
+                    // An empty AssetNames list gives no name, which is then not found.
+                    string rndAssetName = AssetNames.Count > 0 ? AssetNames[UnityEngine.Random.Range(0, AssetNames.Count)] : null;
                     AssetSoundLibrary.Asset asset = AssetSoundManager.Instance.FindAsset(LibraryName, rndAssetName);
 
                     if (asset != null)
                     {
                         // The static overload neither parents the object nor raises the event, so
-                        // the event is raised just below.
+                        // both are done just below.
                         LastSpawned = Spawn(LibraryName, asset.AssetName, this.transform.position, volume);
+                        if (Parent)
+                        {
+                            LastSpawned.SetParent(this.transform, true);
+                        }
                         SpawnFromPrefabConfig(this);
 
                     }
@@ -358,7 +374,7 @@ namespace RalnoVex
 
 
         /// <summary>
-        /// The library is not null-checked, so a missing library throws.
+        /// A missing library gets the missing asset's warning.
         /// </summary>
         public Transform SpawnFromLibrary(int index, Vector3 position, Quaternion rotation, float volume = 1)
         {
@@ -374,7 +390,7 @@ namespace RalnoVex
             AssetSoundLibrary libary = AssetSoundManager.Instance.FindLibrary(LibraryName);
             AssetSoundLibrary.Asset asset = null;
 
-            if (libary.Assets.Count > index)
+            if (libary != null && libary.Assets.Count > index)
             {
                 asset = libary.Assets[index];
             }
@@ -392,7 +408,7 @@ namespace RalnoVex
             }
             else
             {
-                Debug.LogWarning(string.Format("'{0}'->Library:'{1}'->Asset:'{2}' not found!", gameObject.name, libary.name, AssetName));
+                Debug.LogWarning(string.Format("'{0}'->Library:'{1}'->Asset:'{2}' not found!", gameObject.name, LibraryName, AssetName));
             }
 
             return null;
