@@ -174,7 +174,9 @@ public class SurvivalAIUnitSpawner : MonoBehaviour
             GameManager.Instance.SetTimeScale(timeWarpTimeScale);
             Invoke(nameof(ResetTime), timeWarpTime);
         }
-        SetupWave();
+        // The next wave follows a kill under the pause menu too, but none once the match is won.
+        if (GameManager.Instance._gameState != GameManager.GameState.Winner)
+            SetupWave();
     }
 
     void ResetTime()

@@ -62,6 +62,11 @@ public class AITests
 
         InOrder(output, "pause shown", "death Zombie", "wave 2", "timescale 1", "pause hidden", "spawn Zombie", "spawn Zombie");
         Assert.DoesNotContain("timescale 0.25", output);
+
+        // A last kill once every player is down, before the menu shows, counts no wave the players
+        // did not reach.
+        output = Play.Run(Scenes.Menu, Survival("wait 14", "touch Player1/Head Level/Floor 20", "frame", "touch Zombie/Head Level/Floor 20", "wait 6"));
+        InOrder(output, "death Player 1", "state Winner", "death Zombie", "pause shown", "text MenuHelpText: You survived to Wave 1!");
     }
 
     [Fact]
