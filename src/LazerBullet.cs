@@ -16,9 +16,10 @@ public class LazerBullet : Bullet
         base.Awake();
 
         // Reading .material gives each bullet its own material copy, so tinting one bullet leaves
-        // the others unchanged.
+        // the others unchanged. A bullet may have no trail.
         meshMaterial = meshRenderer.material;
-        trailRendererMaterial = trailRenderer.material;
+        if (trailRenderer != null)
+            trailRendererMaterial = trailRenderer.material;
     }
 
     public override void OnSpawnFromPrefabConfigEvent(RalnoVex.SpawnablePrefabConfig spawnablePrefabConfig)

@@ -122,6 +122,14 @@ public class CombatTests
         InOrder(output, "effect Spark", "effect Impact");
         Assert.Same(lazerGun.firedPrefabs[0].advancedOptions.Gradient1, Object.FindObjectOfType<SpecialEffect>().effects[0].colorOverLifetime.color.gradient);
 
+        // Made without a trail, a lazer shot glows all the same.
+        Play.RunWith(() =>
+        {
+            Object.Destroy(Assets.PrefabLibraries.SelectMany(l => l.Assets).Single(a => a.AssetName == "LazerBullet").Prefab.GetComponent<TrailRenderer>());
+            EngineHost.Frame();
+        }, Scenes.Teams, threePlayers.Concat(GrabAndUse("LazerGun", "wait 0.3", shoot)).ToArray());
+        Assert.Equal(Color.cyan * 2f, Object.FindObjectOfType<LazerBullet>().meshRenderer.sharedMaterial.GetColor("_EmissionColor"));
+
         // A sticky bullet stays stuck where it hits, and each hard hit spawns an impact.
         output = Play.Run(Scenes.Survival, JoinTwo.Concat(new[] { "wait 8", "enter Player1/Body ItemSwitch" }).Concat(GrabAndUse("StickyGun", "frame 2", shoot, "touch StickyBullet Level/WallLeft 10", "touch StickyBullet Level/Floor 10")).ToArray());
         StickableBullet sticky = Object.FindObjectOfType<StickableBullet>();
