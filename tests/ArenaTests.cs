@@ -36,8 +36,6 @@ public class ArenaTests
 
     static ScoreArea Area(string name) => Object.FindObjectsOfType<ScoreArea>().Single(a => a.name == name);
 
-    static GameObject ResourcePrefab() => Assets.PrefabLibraries.SelectMany(l => l.Assets).Single(a => a.AssetName == "GoalResource").Prefab;
-
     /// <summary>
     /// Handlers that destroyed components of kind T left on a static event.
     /// </summary>
@@ -156,8 +154,8 @@ public class ArenaTests
         // does not break after going, and comes back two seconds later.
         output = Play.RunWith(() =>
         {
-            ResourcePrefab().GetComponent<ResourceItem>()._despawnSettings.DespawnImpactVelocity = 10f;
-            ResourcePrefab().GetComponent<ResourceItem>()._despawnSettings._breakableSettings.DrainValue = 2f;
+            Play.Prefab("GoalResource").GetComponent<ResourceItem>()._despawnSettings.DespawnImpactVelocity = 10f;
+            Play.Prefab("GoalResource").GetComponent<ResourceItem>()._despawnSettings._breakableSettings.DrainValue = 2f;
         }, Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5", "touch GoalResource Floor 20", "wait 2.5");
         Assert.DoesNotContain("timescale 0.25", output);
         Assert.Equal(2, Count(output, "spawn GoalResource"));
@@ -165,8 +163,8 @@ public class ArenaTests
         // Grown in when it spawns, it ends at its own size.
         Play.RunWith(() =>
         {
-            ResourcePrefab().transform.localScale = Vector3.one * 0.5f;
-            ResourcePrefab().GetComponent<ResourceItem>()._spawnSettings.Hydrate = true;
+            Play.Prefab("GoalResource").transform.localScale = Vector3.one * 0.5f;
+            Play.Prefab("GoalResource").GetComponent<ResourceItem>()._spawnSettings.Hydrate = true;
         }, Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 7");
         Assert.Equal(0.5f, Object.FindObjectOfType<ResourceItem>().transform.localScale.x, 3);
     }
@@ -180,9 +178,9 @@ public class ArenaTests
     {
         string output = Play.RunWith(() =>
         {
-            SpawnablePrefabConfig glint = Assets.Config(Build.Child(ResourcePrefab(), "Glint"), Assets.LibEffects, "Impact");
+            SpawnablePrefabConfig glint = Assets.Config(Build.Child(Play.Prefab("GoalResource"), "Glint"), Assets.LibEffects, "Impact");
             glint.SpawnOnSpawned = glint.Loop = true;
-            SpawnableSoundConfig hum = Assets.SoundConfig(ResourcePrefab(), "Hum", "Switch");
+            SpawnableSoundConfig hum = Assets.SoundConfig(Play.Prefab("GoalResource"), "Hum", "Switch");
             hum.SpawnOnSpawned = hum.Loop = true;
         }, Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5",
             "enter GoalResource ScoreArea1", "wait 4.5", "load 0");

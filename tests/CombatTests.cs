@@ -73,7 +73,7 @@ public class CombatTests
 
         // Without handling it is focused, grabbed, let go and despawned all the same, with nothing
         // pulling it.
-        output = Play.RunWith(() => Assets.ItemLibrary.Assets.Single(a => a.AssetName == "Gun").Prefab.GetComponent<Gun>()._handling.UseHandling = false,
+        output = Play.RunWith(() => Play.Prefab("Gun").GetComponent<Gun>()._handling.UseHandling = false,
             Scenes.Survival, empty.Concat(new[] { "wait 5.2" }).ToArray());
         InOrder(output, "grab Player 1: Gun", "release Player 1: Gun");
         Assert.Null(Object.FindObjectOfType<Gun>());
@@ -125,7 +125,7 @@ public class CombatTests
         // Made without a trail, a lazer shot glows all the same.
         Play.RunWith(() =>
         {
-            Object.Destroy(Assets.PrefabLibraries.SelectMany(l => l.Assets).Single(a => a.AssetName == "LazerBullet").Prefab.GetComponent<TrailRenderer>());
+            Object.Destroy(Play.Prefab("LazerBullet").GetComponent<TrailRenderer>());
             EngineHost.Frame();
         }, Scenes.Teams, threePlayers.Concat(GrabAndUse("LazerGun", "wait 0.3", shoot)).ToArray());
         Assert.Equal(Color.cyan * 2f, Object.FindObjectOfType<LazerBullet>().meshRenderer.sharedMaterial.GetColor("_EmissionColor"));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,14 @@ public static class Play
     public static string RunWith(Action setup, int scene, params string[] lines)
     {
         return Run(null, setup, scene, lines);
+    }
+
+    /// <summary>
+    /// The prefab of the named asset in the prefab libraries, for a RunWith setup to change.
+    /// </summary>
+    public static GameObject Prefab(string assetName)
+    {
+        return Assets.PrefabLibraries.SelectMany(l => l.Assets).Single(a => a.AssetName == assetName).Prefab;
     }
 
     static string Run(string prefsFolder, Action setup, int scene, string[] lines)
