@@ -12,7 +12,7 @@ public class BalanceAIUnitSpawner : MonoBehaviour
     public Transform[] randomSpawnLocations;
     public float safetyTime = 120;
     public Timer safetyTimer;
-    private bool safety;
+    private bool safetyOff;
 
     public Timer spawnTimer;
     public float minTime = 30;
@@ -21,7 +21,7 @@ public class BalanceAIUnitSpawner : MonoBehaviour
     private bool safeToSpawn = true;
     /// <summary>
     /// Every assignment re-evaluates both timers, so assigning the same value still restarts the
-    /// spawn timer. Until safety is set, the first assignment during Playing starts the safety
+    /// spawn timer. Until safetyOff is set, the first assignment during Playing starts the safety
     /// timer instead of the spawn timer.
     /// </summary>
     public bool SafeToSpawn
@@ -34,7 +34,7 @@ public class BalanceAIUnitSpawner : MonoBehaviour
         {
             safeToSpawn = value;
 
-            if(!safety)
+            if(!safetyOff)
             {
                 if (safetyTimer._state != Timer.State.Running && GameManager.Instance._gameState == GameManager.GameState.Playing)
                 {
@@ -45,7 +45,7 @@ public class BalanceAIUnitSpawner : MonoBehaviour
             // When spawning is allowed, the timer restarts with the duration drawn by the last
             // blocked assignment. Otherwise a fresh random delay, for example 34.2 with the
             // defaults, is drawn for next time.
-            if (safeToSpawn && safety)
+            if (safeToSpawn && safetyOff)
             {                
                 spawnTimer.Reset();
                 spawnTimer.StartTimer();
@@ -173,7 +173,7 @@ public class BalanceAIUnitSpawner : MonoBehaviour
     /// </summary>
     public void SetSafetyOff()
     {
-        safety = true;
+        safetyOff = true;
         SafeToSpawn = true;
     }
 }

@@ -77,14 +77,12 @@ public class Brain : SpawnablePrefab
         {
             if (exploreWaypoints.Length > 0)
             {
-                for (int waypoints = 0; waypoints < exploreWaypoints.Length; waypoints++)
+                for (int waypointIndex = 0; waypointIndex < exploreWaypoints.Length; waypointIndex++)
                 {
                     // Skips the last waypoint, which has no successor to draw a line to.
-                    if (exploreWaypoints.Length != waypoints + 1)
+                    if (exploreWaypoints.Length != waypointIndex + 1)
                     {
-                        Vector3 start = new Vector3(exploreWaypoints[waypoints].x, exploreWaypoints[waypoints].y, exploreWaypoints[waypoints].z);
-                        Vector3 end = new Vector3(exploreWaypoints[waypoints + 1].x, exploreWaypoints[waypoints + 1].y, exploreWaypoints[waypoints + 1].z);
-                        Gizmos.DrawLine(start, end);
+                        Gizmos.DrawLine(exploreWaypoints[waypointIndex], exploreWaypoints[waypointIndex + 1]);
                     }
                 }
             }
@@ -171,15 +169,15 @@ public class Brain : SpawnablePrefab
             if (colliderList != null)
             {
                 // Scan entire radius;
-                for (int colliders = 0; colliders < colliderListCount; colliders++)
+                for (int colliderIndex = 0; colliderIndex < colliderListCount; colliderIndex++)
                 {
                     // Every tag must match;
                     bool tagValidation = true;
-                    for (int tags = 0; tags < scanningTag.Length; tags++)
+                    for (int tagIndex = 0; tagIndex < scanningTag.Length; tagIndex++)
                     {
                         // A collider must carry every tag in scanningTag, which with more than one
                         // distinct tag can never match; an empty array accepts everything.
-                        if (colliderList[colliders].transform.gameObject.CompareTag(scanningTag[tags]))
+                        if (colliderList[colliderIndex].transform.gameObject.CompareTag(scanningTag[tagIndex]))
                             continue;
 
                         // Tag was not found;
@@ -194,26 +192,26 @@ public class Brain : SpawnablePrefab
                     // Target is null or an interest point;
                     if (target == null || !ThreatDetected)
                     {
-                        target = colliderList[colliders].transform;
+                        target = colliderList[colliderIndex].transform;
                         ThreatDetected = true;
                     }
                     else
                     {
-                        float distanceTarget = Vector3.Distance(transform.position, colliderList[colliders].transform.position);
-                        float distance = Vector3.Distance(transform.position, target.position);
+                        float candidateDistance = Vector3.Distance(transform.position, colliderList[colliderIndex].transform.position);
+                        float targetDistance = Vector3.Distance(transform.position, target.position);
 
                         // This particular target is closer then the last target;
-                        if (distanceTarget < distance)
+                        if (candidateDistance < targetDistance)
                         {
-                            target = colliderList[colliders].transform;
+                            target = colliderList[colliderIndex].transform;
                             ThreatDetected = true;
                         }
                     }
 
-                    if (drawGizmo && target != colliderList[colliders].transform)
+                    if (drawGizmo && target != colliderList[colliderIndex].transform)
                     {
                         Gizmos.color = Color.white;
-                        Gizmos.DrawLine(transform.position, colliderList[colliders].transform.position);
+                        Gizmos.DrawLine(transform.position, colliderList[colliderIndex].transform.position);
                     }
                 }
 
@@ -267,9 +265,9 @@ public class Brain : SpawnablePrefab
             {
                 // Scan tag;
                 bool tagValidation = false;
-                for (int tags = 0; tags < scanningTag.Length; tags++)
+                for (int tagIndex = 0; tagIndex < scanningTag.Length; tagIndex++)
                 {
-                    if (target.gameObject.CompareTag(scanningTag[tags]))
+                    if (target.gameObject.CompareTag(scanningTag[tagIndex]))
                     {
                         tagValidation = true;
                         break;

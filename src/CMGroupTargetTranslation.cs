@@ -18,8 +18,8 @@ public class CMGroupTargetTranslation : MonoBehaviour
     [SerializeField] private Transform targetTransform = default;
     [SerializeField] private TranslationType translationType = default;
     [SerializeField] private bool destroyAfterRemove = default;
-    private bool isAdding = default;
-    private bool isRemoving = default;
+    private bool addFinished = default;
+    private bool removeFinished = default;
     public Transform TargetTransform { get { return targetTransform; } set { targetTransform = value; } }
     public TranslationType _translationType { get { return translationType; } set { translationType = value; } }
     public bool DestroyAfterRemove { get { return destroyAfterRemove; } set { destroyAfterRemove = value; } }
@@ -33,22 +33,22 @@ public class CMGroupTargetTranslation : MonoBehaviour
     }
     public void SpawnablePrefab_OnDespawn(SpawnablePrefab spawnablePrefab)
     {
-        // The isAdding and isRemoving flags stop a ghost being spawned after a fade already
+        // The addFinished and removeFinished flags stop a ghost being spawned after a fade already
         // finished in this frame.
-        if (spawnablePrefab.transform == TargetTransform && isAdding == false && isRemoving == false)
+        if (spawnablePrefab.transform == TargetTransform && addFinished == false && removeFinished == false)
         {
             //Get New Transform Index From Previous Position, Before This Transform Is Destroyed.
-            int newTransformIndex = GetTargetIndex();
+            int targetIndex = GetTargetIndex();
             //Spawn Simulated Transform On This Object Old Position, A Target Should Not Be Destroyed Until It Fades Out.
-            if (newTransformIndex != -1)
+            if (targetIndex != -1)
             {
-                GameObject newTransform = Instantiate(CMGameplayManager.Instance.targetGhost);
+                GameObject ghost = Instantiate(CMGameplayManager.Instance.targetGhost);
                 // The ghost carries its own copy of this component, pointed at itself, so it keeps
                 // fading from where the despawned object was.
-                newTransform.GetComponent<CMGroupTargetTranslation>().TargetTransform = newTransform.transform;
-                newTransform.transform.position = spawnablePrefab.LastPositionDespawn;
+                ghost.GetComponent<CMGroupTargetTranslation>().TargetTransform = ghost.transform;
+                ghost.transform.position = spawnablePrefab.LastPositionDespawn;
                 //After Setting Correct Starting Position, Update Target To Fade To New Position.
-                CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[newTransformIndex].target = newTransform.transform;
+                CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].target = ghost.transform;
             }
 
             if (DestroyAfterRemove)
@@ -69,18 +69,18 @@ public class CMGroupTargetTranslation : MonoBehaviour
         if (CMGameplayManager.Instance.gameplayTargetGroup == null) { return; }
         if (CMGameplayManager.Instance.gameplayTargetGroup.m_Targets == null) { return; }
 
-        int tIndex = GetTargetIndex();
+        int targetIndex = GetTargetIndex();
 
-        if (tIndex != -1)
+        if (targetIndex != -1)
         {
             switch (_translationType)
             {
                 case TranslationType.Add:
-                    if (CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[tIndex].weight >= 1f)
+                    if (CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].weight >= 1f)
                     {
                         // Clamp, since the last step can overshoot 1.
-                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[tIndex].weight = 1f;
-                        isAdding = true;
+                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].weight = 1f;
+                        addFinished = true;
                         if (DestroyAfterRemove)
                         {
                             Destroy(gameObject);
@@ -92,16 +92,16 @@ public class CMGroupTargetTranslation : MonoBehaviour
                     {
                         // At speed 2 and 60 fps the weight rises about 0.033 per frame, reaching 1
                         // in roughly half a second.
-                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[tIndex].weight += Time.deltaTime * CMGameplayManager.Instance.addTransitionSpeed;
+                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].weight += Time.deltaTime * CMGameplayManager.Instance.addTransitionSpeed;
                     }
                     break;
                 case TranslationType.Remove:
-                    if (CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[tIndex].weight <= 0f)
+                    if (CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].weight <= 0f)
                     {
-                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[tIndex].weight = 0f;
+                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].weight = 0f;
                         //New Weight Has Reached Zero, So Update List To Remove It.
                         CMGameplayManager.Instance.gameplayTargetGroup.m_Targets = CMGameplayManager.Instance.gameplayTargetGroup.m_Targets.Where(val => val.target != TargetTransform).ToArray(); //this removes the entry
-                        isRemoving = true;
+                        removeFinished = true;
                         if (DestroyAfterRemove)
                         {
                             Destroy(gameObject);
@@ -111,7 +111,7 @@ public class CMGroupTargetTranslation : MonoBehaviour
                     }
                     else
                     {
-                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[tIndex].weight -= Time.deltaTime * CMGameplayManager.Instance.removeTransitionSpeed;
+                        CMGameplayManager.Instance.gameplayTargetGroup.m_Targets[targetIndex].weight -= Time.deltaTime * CMGameplayManager.Instance.removeTransitionSpeed;
                     }
                     break;
             }

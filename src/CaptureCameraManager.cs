@@ -291,26 +291,26 @@ public class CaptureCameraManager : MonoBehaviour
 
         float translationZ = rewiredPlayer.GetAxisRaw(Player.buttonMoveVertical) * speed;
         float translationX = rewiredPlayer.GetAxisRaw(Player.buttonMoveHorizontal) * speed;
-        float translationY = 0.0f;
+        float translationUp = 0.0f;
 
         if (rewiredPlayer.GetButton(Player.buttonSelect))
         {
-            translationY = speed;
+            translationUp = speed;
         }
         else
         {
-            translationY = 0.0f;
+            translationUp = 0.0f;
         }
 
-        float translationYT = 0.0f;
+        float translationDown = 0.0f;
 
         if (rewiredPlayer.GetButton(Player.buttonBack))
         {
-            translationYT = speed;
+            translationDown = speed;
         }
         else
         {
-            translationYT = 0.0f;
+            translationDown = 0.0f;
         }
 
         var forward = myTransform.forward;
@@ -318,7 +318,7 @@ public class CaptureCameraManager : MonoBehaviour
         var up = myTransform.up;
         var down = -myTransform.up;
         // Up and down are separate buttons; holding both cancels out.
-        myTransform.position += forward * translationZ + right * translationX + up * translationY + down * translationYT;
+        myTransform.position += forward * translationZ + right * translationX + up * translationUp + down * translationDown;
 
     }
 

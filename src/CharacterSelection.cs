@@ -163,7 +163,7 @@ public class CharacterSelection : MonoBehaviour
 
                         if(playerCharacter != null)
 						{
-                            int pCFoundIndex = -1;
+                            int foundIndex = -1;
 
                             GameProfile.PlayableCharacter[] availableCharacters = FindAvailableProfiles();
 
@@ -173,21 +173,21 @@ public class CharacterSelection : MonoBehaviour
                                 // PlayableCharacter objects as the game profile.
                                 if(availableCharacters[j] == playerCharacter)
 								{
-                                    pCFoundIndex = j;
+                                    foundIndex = j;
                                     break;
 								}
                             }
 
-							if (pCFoundIndex != -1)
+							if (foundIndex != -1)
 							{
                                 // Wraps around. With free characters [A, B, C] and the player on
                                 // C, Right picks A.
-                                if(pCFoundIndex + 1 < availableCharacters.Length)
+                                if(foundIndex + 1 < availableCharacters.Length)
 								{
-                                    availableCharacters[pCFoundIndex + 1].PlayerID = playerSelectionProfiles[i].PlayerID;
-                                    availableCharacters[pCFoundIndex + 1].IsActive = true;
+                                    availableCharacters[foundIndex + 1].PlayerID = playerSelectionProfiles[i].PlayerID;
+                                    availableCharacters[foundIndex + 1].IsActive = true;
 
-                                    playerSelectionProfiles[i]._playerAvatar.SetupProfile(availableCharacters[pCFoundIndex + 1].Charater, playerSelectionProfiles[i].PlayerProfile);
+                                    playerSelectionProfiles[i]._playerAvatar.SetupProfile(availableCharacters[foundIndex + 1].Charater, playerSelectionProfiles[i].PlayerProfile);
                                 }
                                 else
 								{
@@ -225,7 +225,7 @@ public class CharacterSelection : MonoBehaviour
 
                         if (playerCharacter != null)
                         {
-                            int pCFoundIndex = -1;
+                            int foundIndex = -1;
 
                             GameProfile.PlayableCharacter[] availableCharacters = FindAvailableProfiles();
 
@@ -233,16 +233,16 @@ public class CharacterSelection : MonoBehaviour
                             {
                                 if (availableCharacters[j] == playerCharacter)
                                 {
-                                    pCFoundIndex = j;
+                                    foundIndex = j;
                                     break;
                                 }
                             }
 
-                            if (pCFoundIndex != -1)
+                            if (foundIndex != -1)
                             {
 								// Left from the first free entry wraps to the last. With [A, B, C]
 								// and the player on A, Left picks C.
-								if (pCFoundIndex == 0)
+								if (foundIndex == 0)
 								{
                                     availableCharacters[availableCharacters.Length - 1].PlayerID = playerSelectionProfiles[i].PlayerID;
                                     availableCharacters[availableCharacters.Length - 1].IsActive = true;
@@ -251,10 +251,10 @@ public class CharacterSelection : MonoBehaviour
                                 }
                                 else
 								{
-                                    availableCharacters[pCFoundIndex - 1].PlayerID = playerSelectionProfiles[i].PlayerID;
-                                    availableCharacters[pCFoundIndex - 1].IsActive = true;
+                                    availableCharacters[foundIndex - 1].PlayerID = playerSelectionProfiles[i].PlayerID;
+                                    availableCharacters[foundIndex - 1].IsActive = true;
 
-                                    playerSelectionProfiles[i]._playerAvatar.SetupProfile(availableCharacters[pCFoundIndex - 1].Charater, playerSelectionProfiles[i].PlayerProfile);
+                                    playerSelectionProfiles[i]._playerAvatar.SetupProfile(availableCharacters[foundIndex - 1].Charater, playerSelectionProfiles[i].PlayerProfile);
                                 }
 
                                 playerSelectionProfiles[i]._playerAvatar.Ready(false);

@@ -62,7 +62,7 @@ public class EmissionAudioSource : MonoBehaviour
                     clipLoudness += Mathf.Abs(sample);
                 }
                 clipLoudness /= sampleDataLength;
-                SetVolumnOnMaterial(clipLoudness);
+                SetVolumeOnMaterial(clipLoudness);
             }
         }
         else
@@ -76,7 +76,7 @@ public class EmissionAudioSource : MonoBehaviour
     /// Emission scale is glowAmount plus loudness times glowMultiplier; with defaults and loudness
     /// 0.25, 0.4 + 0.1 = 0.5 times the base color.
     /// </summary>
-    private void SetVolumnOnMaterial(float clipLoudness)
+    private void SetVolumeOnMaterial(float clipLoudness)
     {
         if (useStartColor)
         {

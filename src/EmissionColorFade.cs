@@ -25,10 +25,10 @@ public class EmissionColorFade : MonoBehaviour
 
     private void OnEnable()
     {
-        StartCoroutine(LerpBackgroundColor(startColor, endColor));
+        StartCoroutine(LerpEmissionColor(startColor, endColor));
     }
 
-    private IEnumerator LerpBackgroundColor(Color start, Color end)
+    private IEnumerator LerpEmissionColor(Color start, Color end)
     {
         float t = 0;
         // Loop ends before t reaches 1, so the final value set is near, not exactly, endColor.

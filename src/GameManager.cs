@@ -266,20 +266,20 @@ public class GameManager : MonoBehaviour
                 currentActivePlayers++;
             }
         }
-        int maximumActivePlayers = 0;
+        int minimumActivePlayers = 0;
         switch (gameProfile.gameMode)
         {
             case GameProfile.GameMode.FreeForAll:
-                maximumActivePlayers = 2;
+                minimumActivePlayers = 2;
                 break;
             case GameProfile.GameMode.Teams:
-                maximumActivePlayers = 3;
+                minimumActivePlayers = 3;
                 break;
             case GameProfile.GameMode.Survival:
-                maximumActivePlayers = 1;
+                minimumActivePlayers = 1;
                 break;
         }
-        if (currentActivePlayers >= maximumActivePlayers)
+        if (currentActivePlayers >= minimumActivePlayers)
         {
             // Only Idle or Warmup can go back to Warmup, so a late joiner restarts the warmup
             // timer but never interrupts Playing or Winner.

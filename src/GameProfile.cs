@@ -225,13 +225,13 @@ public class GameProfile : ScriptableObject
     /// </summary>
     public void InitializeJsonSettings()
     {
-        OptionSettings json = DeserializeOptionSettings(GetPlayerPrefsProfile());
-        if (json == null)
+        OptionSettings savedSettings = DeserializeOptionSettings(GetPlayerPrefsProfile());
+        if (savedSettings == null)
         {
             SetPlayerPrefsProfile(SerializeOptionSettings(GameManager.Instance._gameProfile.optionSettings));
             return;
         }
-        GameManager.Instance._gameProfile.optionSettings = json;
+        GameManager.Instance._gameProfile.optionSettings = savedSettings;
     }
     public void SaveJsonSettings()
     {

@@ -54,7 +54,7 @@ public class LightAudioSource : MonoBehaviour
                     clipLoudness += Mathf.Abs(sample);
                 }
                 clipLoudness /= sampleDataLength;
-                SetVolumnOnMaterial(clipLoudness);
+                SetVolumeOnLight(clipLoudness);
             }
         }
         else
@@ -64,7 +64,7 @@ public class LightAudioSource : MonoBehaviour
         }
     }
 
-    private void SetVolumnOnMaterial(float clipLoudness)
+    private void SetVolumeOnLight(float clipLoudness)
     {
         if (useStartColor)
         {

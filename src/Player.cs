@@ -128,9 +128,9 @@ public class Player : Unit
             if (GameManager.Instance._gameProfile.zombieMode)
             {
                 // In zombie mode parts do not die on hit.
-                for (int parts = 0; parts < unitRigidbodys.Count; parts++)
+                for (int partIndex = 0; partIndex < unitRigidbodys.Count; partIndex++)
                 {
-                    UnitPart currentPart = unitRigidbodys[parts].GetComponent<UnitPart>();
+                    UnitPart currentPart = unitRigidbodys[partIndex].GetComponent<UnitPart>();
                     if (currentPart != null)
                         currentPart.WillDieOnHit = false;
                 }

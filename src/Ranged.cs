@@ -78,14 +78,14 @@ public class Ranged : MonoBehaviour
     {
         // Validate a target on the raycast;
         bool resValidate = false;
-        for (int rays = 0; rays < arm.Length; rays++)
+        for (int rayIndex = 0; rayIndex < arm.Length; rayIndex++)
         {
-            if (!arm[rays].IsHitting)
+            if (!arm[rayIndex].IsHitting)
                 continue;
 
             // Compares against the ray's hit transform, so a hit on a child collider of the target
             // does not count.
-            if (ai.brain.target == arm[rays].Touching)
+            if (ai.brain.target == arm[rayIndex].Touching)
             {
                 resValidate = true;
                 break;
@@ -93,13 +93,13 @@ public class Ranged : MonoBehaviour
         }
 
         // Eliminate wrong targets in range;
-        for (int rays = 0; rays < arm.Length; rays++)
+        for (int rayIndex = 0; rayIndex < arm.Length; rayIndex++)
         {
-            if (!arm[rays].IsHitting)
+            if (!arm[rayIndex].IsHitting)
                 continue;
 
             // Hit another AI;
-            if (arm[rays].Touching.CompareTag("AI"))
+            if (arm[rayIndex].Touching.CompareTag("AI"))
             {
                 // Any AI in the line of fire vetoes the arm, even if another ray sees the target.
                 resValidate = false;

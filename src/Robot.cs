@@ -29,11 +29,11 @@ public class Robot : AI
         base.Update();
 
         // Reads brain.target before the brain null check below, so a missing brain throws here.
-        for (int follows = 0; follows < moveFollow.Length; follows++)
-            moveFollow[follows].Enable = ((!Dead) && (brain.target != null));
+        for (int followIndex = 0; followIndex < moveFollow.Length; followIndex++)
+            moveFollow[followIndex].Enable = ((!Dead) && (brain.target != null));
 
-        for (int follows = 0; follows < rotateFollow.Length; follows++)
-            rotateFollow[follows].Enable = ((!Dead) && (brain.target != null));
+        for (int followIndex = 0; followIndex < rotateFollow.Length; followIndex++)
+            rotateFollow[followIndex].Enable = ((!Dead) && (brain.target != null));
 
         // With no target the fire flag is cleared and the follow targets keep their last values.
         if ((brain != null) && (brain.target == null))
@@ -43,21 +43,21 @@ public class Robot : AI
         }
 
         // Move follows track the brain's own position, while rotate follows aim at the target.
-        for (int follows = 0; follows < moveFollow.Length; follows++)
-            moveFollow[follows].TargetVector = brain.transform.position;
+        for (int followIndex = 0; followIndex < moveFollow.Length; followIndex++)
+            moveFollow[followIndex].TargetVector = brain.transform.position;
 
-        for (int follows = 0; follows < rotateFollow.Length; follows++)
-            rotateFollow[follows].TargetVector = brain.target.position;
+        for (int followIndex = 0; followIndex < rotateFollow.Length; followIndex++)
+            rotateFollow[followIndex].TargetVector = brain.target.position;
 
         bool lookingAtTarget = false;
         if (!Dead)
         {
-            for (int eyes = 0; eyes < robotEyes.Length; eyes++)
+            for (int eyeIndex = 0; eyeIndex < robotEyes.Length; eyeIndex++)
             {
-                if (!robotEyes[eyes].IsHitting)
+                if (!robotEyes[eyeIndex].IsHitting)
                     continue;
 
-                if (brain.target == robotEyes[eyes].Touching)
+                if (brain.target == robotEyes[eyeIndex].Touching)
                 {
                     lookingAtTarget = true;
                     break;
@@ -65,13 +65,13 @@ public class Robot : AI
             }
 
             // Eliminate wrong targets in range;
-            for (int eyes = 0; eyes < robotEyes.Length; eyes++)
+            for (int eyeIndex = 0; eyeIndex < robotEyes.Length; eyeIndex++)
             {
-                if (!robotEyes[eyes].IsHitting)
+                if (!robotEyes[eyeIndex].IsHitting)
                     continue;
 
                 // Hit another AI;
-                if (robotEyes[eyes].Touching.CompareTag("AI"))
+                if (robotEyes[eyeIndex].Touching.CompareTag("AI"))
                 {
                     lookingAtTarget = false;
                     break;

@@ -480,7 +480,7 @@ public class Unit : SpawnablePrefab
         if(detachedLimbs.Count == 0) { 
             return; 
         }
-        bool foundGenuline = false;
+        bool foundLimb = false;
         DetachedLimb detectedDetachedLimb = null;
         for(int i = 0; i < detachedLimbs.Count; i++) {
             // Only limbs with RecursiveLimbCheck on can be broken by a direct collider hit. Any
@@ -488,12 +488,12 @@ public class Unit : SpawnablePrefab
             if(detachedLimbs[i].RecursiveLimbCheck) {
                 for(int j = 0; j < detachedLimbs[i].LimbColliders.Count; j++) {
                     if(detachedLimbs[i].LimbColliders[j] == collider) {
-                        foundGenuline = true; 
+                        foundLimb = true; 
                         detectedDetachedLimb = detachedLimbs[i];
                         break;
                     } 
                 }
-                if(foundGenuline && detectedDetachedLimb != null) {
+                if(foundLimb && detectedDetachedLimb != null) {
                     DismemberedLimb(detectedDetachedLimb); 
                     return;
                 }
@@ -521,12 +521,12 @@ public class Unit : SpawnablePrefab
     }
 
     public virtual bool CheckIfCollisionIsUnit(Collision collision) {
-        Rigidbody genRigi = collision.collider.gameObject.GetComponent<Rigidbody>(); 
+        Rigidbody hitRigidbody = collision.collider.gameObject.GetComponent<Rigidbody>(); 
         bool found = false;
         if(collision.collider.gameObject.GetComponent<Rigidbody>() != null) { 
             // This is true only when the collider's own object carries one of this unit's
             // rigidbodies. Hitting a child collider with no rigidbody gives false.
-            found = unitRigidbodys.Contains(genRigi); 
+            found = unitRigidbodys.Contains(hitRigidbody); 
         }
         return found;
     }

@@ -487,9 +487,9 @@ public class UsableItem : Usable
         // both hands lose focus.
         DisableHandling();
 
-        foreach (GameObject attack in ActiveAttachments)
+        foreach (GameObject attachment in ActiveAttachments)
         {
-            attack.SetActive(false);
+            attachment.SetActive(false);
         }
 
         if (_handling.Follow != null)

@@ -64,13 +64,13 @@ public class UsableItemStickyUnitFilter : MonoBehaviour
 
             for (int i = 0; i < foundUnit.unitRigidbodys.Count; i++)
             {
-                var f1 = new SSS.FilterProperties.GameObjectFilter();
+                var filter = new SSS.FilterProperties.GameObjectFilter();
 
-                f1._gameObject = foundUnit.unitRigidbodys[i].gameObject;
+                filter._gameObject = foundUnit.unitRigidbodys[i].gameObject;
 
-                f1._effectType = SSS.FilterProperties.EffectType.DontEffect;
+                filter._effectType = SSS.FilterProperties.EffectType.DontEffect;
 
-                targetSSS._filterProperties._gameObjectFilter.Add(f1);
+                targetSSS._filterProperties._gameObjectFilter.Add(filter);
             }
 
             // used stops duplicate filter entries from being added while the item stays in use.
