@@ -206,15 +206,15 @@ namespace RalnoVex
         /// </summary>
         public static bool IsValidateLibrary(AssetPrefabManager assetManager, AssetPrefabLibrary assetLibrary)
         {
-            int library = 0;
+            int libraryCount = 0;
             foreach (AssetPrefabLibrary lib in assetManager.AssetLibrarys)
             {
                 if (assetLibrary != null)
                     if (assetLibrary == lib)
-                        library++;
+                        libraryCount++;
             }
 
-            if (library > 1)
+            if (libraryCount > 1)
                 return false;
 
             return true;
@@ -224,18 +224,18 @@ namespace RalnoVex
         /// </summary>
         public static bool IsValidatePrefabId(AssetPrefabManager assetManager, string id)
         {
-            int validId = 0;
+            int idCount = 0;
             foreach (AssetPrefabLibrary lib in assetManager.AssetLibrarys)
             {
                 if (lib != null)
-                    foreach (AssetPrefabLibrary.Asset characterprefab in lib.Assets)
+                    foreach (AssetPrefabLibrary.Asset asset in lib.Assets)
                     {
-                        if (characterprefab.AssetName == id)
-                            validId++;
+                        if (asset.AssetName == id)
+                            idCount++;
                     }
             }
 
-            if (validId > 1)
+            if (idCount > 1)
                 return false;
 
             return true;
@@ -284,8 +284,7 @@ namespace RalnoVex
                 {
                     // The pooled transform key is the prefab itself, so it must have been
                     // registered in CreateAssetPool.
-                    Transform prefabTransform = PoolManager.Pools["Assets Prefab Library"].Spawn(prefab.gameObject.transform, position, quaternion);
-                    return prefabTransform;
+                    return PoolManager.Pools["Assets Prefab Library"].Spawn(prefab.transform, position, quaternion);
                 }
 
                 Debug.LogWarning(string.Format("'{0}' doesnt have a Spawnable component!", asset.Prefab.name));
@@ -297,7 +296,7 @@ namespace RalnoVex
         private void OnDespawnedAssetEvent(Transform prefabTransform)
         {
             // Transforms this pool did not spawn are ignored, so double despawns do nothing.
-            if ((PoolManager.Pools["Assets Prefab Library"].IsSpawned(prefabTransform)))
+            if (PoolManager.Pools["Assets Prefab Library"].IsSpawned(prefabTransform))
             {
                 PoolManager.Pools["Assets Prefab Library"].Despawn(prefabTransform, Instance.AssetsHolder);
             }

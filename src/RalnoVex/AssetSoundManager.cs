@@ -189,33 +189,33 @@ namespace RalnoVex
         }
         public static bool IsValidateLibrary(AssetSoundManager assetManager, AssetSoundLibrary assetLibrary)
         {
-            int library = 0;
+            int libraryCount = 0;
             foreach (AssetSoundLibrary lib in assetManager.AssetLibrarys)
             {
                 if (assetLibrary != null)
                     if (assetLibrary == lib)
-                        library++;
+                        libraryCount++;
             }
 
-            if (library > 1)
+            if (libraryCount > 1)
                 return false;
 
             return true;
         }
         public static bool IsValidatePrefabId(AssetSoundManager assetManager, string id)
         {
-            int validId = 0;
+            int idCount = 0;
             foreach (AssetSoundLibrary lib in assetManager.AssetLibrarys)
             {
                 if (lib != null)
-                    foreach (AssetSoundLibrary.Asset characterprefab in lib.Assets)
+                    foreach (AssetSoundLibrary.Asset asset in lib.Assets)
                     {
-                        if (characterprefab.AssetName == id)
-                            validId++;
+                        if (asset.AssetName == id)
+                            idCount++;
                     }
             }
 
-            if (validId > 1)
+            if (idCount > 1)
                 return false;
 
             return true;
@@ -247,15 +247,14 @@ namespace RalnoVex
             // rotated by Quaternion.identity.
             if (asset.Sound != null)
             {
-                Transform sound = PoolManager.Pools["Assets Sound Library"].Spawn(SoundPrefab.transform, position, Quaternion.identity);
-                return sound;
+                return PoolManager.Pools["Assets Sound Library"].Spawn(SoundPrefab.transform, position, Quaternion.identity);
             }
             Debug.LogWarning(string.Format("'{0}' doesnt have a Prefab!", asset.AssetName));
             return null;
         }
         private void OnDespawnedAssetEvent(Transform prefabTransform)
         {
-            if ((PoolManager.Pools["Assets Sound Library"].IsSpawned(prefabTransform)))
+            if (PoolManager.Pools["Assets Sound Library"].IsSpawned(prefabTransform))
             {
                 // Despawned copies are parented back under this manager's holder.
                 PoolManager.Pools["Assets Sound Library"].Despawn(prefabTransform, Instance.AssetsHolder);

@@ -39,7 +39,7 @@ namespace RalnoVex
         #region Event Methods
         private void Update()
         {
-            isHitting = Physics.Raycast(transform.position, transform.forward, out raycastHit, MaxDistance, (int)_layerMask);
+            isHitting = Physics.Raycast(transform.position, transform.forward, out raycastHit, MaxDistance, _layerMask);
             touching = isHitting ? raycastHit.transform : null;
         }
         #endregion

@@ -12,7 +12,7 @@ namespace RalnoVex
         [SerializeField]
         private bool Enable = true;
 
-        private List<GameObject> list;
+        private List<GameObject> followers;
 
         public bool enable
         {
@@ -27,23 +27,23 @@ namespace RalnoVex
 
         public FollowArea()
         {
-            list = new List<GameObject>();
+            followers = new List<GameObject>();
         }
 
-        private bool _enable;
-        private bool _enableFlag;
+        private bool wasEnabled;
+        private bool cleanedUp;
 
         private void OnTriggerStay(Collider other)
         {
             if (Enable)
             {
-                GameObject test = other.gameObject;
+                GameObject otherObject = other.gameObject;
 
                 // Duplicate guard: OnTriggerStay fires every physics step while the collider stays
                 // inside, so without this check a new Follow would be added each step.
-                if (!list.Any(x => x == test))
+                if (!followers.Any(x => x == otherObject))
                 {
-                    Follow follow = test.AddComponent<Follow>();
+                    Follow follow = otherObject.AddComponent<Follow>();
                     follow._translateType = Follow.TranslateType.Both;
                     follow._targetType = Follow.TargetType.Transform;
                     follow.TargetTransform = Target;
@@ -57,7 +57,7 @@ namespace RalnoVex
 
                     // Only objects recorded here lose their Follow in CleanUp; an object that
                     // leaves the trigger keeps following until the zone is switched off.
-                    list.Add(test);
+                    followers.Add(otherObject);
                 }
             }
         }
@@ -66,7 +66,7 @@ namespace RalnoVex
         {
             // Seeds the comparison value so a zone that starts disabled does not run CleanUp on
             // its first frame.
-            _enable = Enable;
+            wasEnabled = Enable;
         }
 
         void Update()
@@ -78,19 +78,19 @@ namespace RalnoVex
         {
             // Edge detection on Enable: CleanUp runs once on a true-to-false change, not every
             // frame while the zone stays off.
-            if (_enable != Enable)
+            if (wasEnabled != Enable)
             {
-                if(Enable == false && _enableFlag == false)
+                if(Enable == false && cleanedUp == false)
                 {
                     CleanUp();
-                    _enableFlag = true;
+                    cleanedUp = true;
                 }                
-                if(Enable == true && _enableFlag == true)
+                if(Enable == true && cleanedUp == true)
                 {
-                    _enableFlag = false;
+                    cleanedUp = false;
                 }
 
-                _enable = Enable;
+                wasEnabled = Enable;
             }
         }
 
@@ -101,12 +101,12 @@ namespace RalnoVex
         /// </summary>
         private void CleanUp()
         {
-            foreach (GameObject gameObject in list)
+            foreach (GameObject follower in followers)
             {
-                if (gameObject != null)
-                    Destroy(gameObject.GetComponent<Follow>());
+                if (follower != null)
+                    Destroy(follower.GetComponent<Follow>());
             }
-            list.Clear();
+            followers.Clear();
         }
     }
 }

@@ -97,7 +97,7 @@ namespace RalnoVex
                         // Camera.main must exist; this ray reuses the CustomRaycast range and
                         // layer mask, so both modes filter hits the same way.
                         mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
-                        if (Physics.Raycast(mouseRay, out mouseRaycastHit, customRaycast.MaxDistance, (int)customRaycast._layerMask))
+                        if (Physics.Raycast(mouseRay, out mouseRaycastHit, customRaycast.MaxDistance, customRaycast._layerMask))
                         {
                             UsedTransform.gameObject.SetActive(true);
                             lastTransformPosition = transform.position;

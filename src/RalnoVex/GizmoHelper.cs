@@ -15,10 +15,10 @@ namespace RalnoVex
             for (int i = 0; i < unityEvent.GetPersistentEventCount(); i++)
             {
                 Object target = unityEvent.GetPersistentTarget(i);
-                if (target is Component)
-                    Gizmos.DrawLine(transform.position, ((Component)target).transform.position);
-                else if (target is GameObject)
-                    Gizmos.DrawLine(transform.position, ((GameObject)target).transform.position);
+                if (target is Component component)
+                    Gizmos.DrawLine(transform.position, component.transform.position);
+                else if (target is GameObject gameObject)
+                    Gizmos.DrawLine(transform.position, gameObject.transform.position);
             }
         }
     }

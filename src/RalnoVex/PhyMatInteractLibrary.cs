@@ -42,7 +42,7 @@ namespace RalnoVex
         public Transform SpawnPhyMatAsset(Collider collider, SpawnablePrefabConfig spawnablePrefabConfig, bool parent, Vector3 position, Vector3 normal)
         {
             Transform asset = null;
-            var validate = false;
+            var matched = false;
             // The loop does not break, so every matching entry spawns its own copy and only the
             // last one is returned.
             for (int i = 0; i < PhysicProperties.Count; i++)
@@ -59,10 +59,10 @@ namespace RalnoVex
                     // Parenting keeps world position, so the effect follows a moving collider.
                     if (parent)
                         asset.SetParent(collider.transform, true);
-                    validate = true;
+                    matched = true;
                 }
             }
-            if (!validate)
+            if (!matched)
             {
                 // The default asset is used only when no material entry matched.
                 spawnablePrefabConfig.LibraryName = DefaultAsset.LibName;

@@ -37,7 +37,7 @@ namespace RalnoVex
         {
             if (!foundOnceFlag)
             {
-                bool soundFound = false;
+                bool assetFound = false;
 
                 // No break: if several entries share the collider's material, each one spawns, so
                 // one hit can fire more than one asset.
@@ -50,13 +50,13 @@ namespace RalnoVex
                         _spawnablePrefabConfig.LibraryName = PhyMatInteractLibrary.PhysicProperties[i]._asset.LibName;
                         _spawnablePrefabConfig.AssetName = PhyMatInteractLibrary.PhysicProperties[i]._asset.Name;
                         _spawnablePrefabConfig.SimplySpawn();
-                        soundFound = true;
+                        assetFound = true;
                     }
                 }
 
                 // The default asset spawns only when no entry matched, so every hit spawns at
                 // least once.
-                if (!soundFound)
+                if (!assetFound)
                 {
                     _spawnablePrefabConfig.LibraryName = PhyMatInteractLibrary.DefaultAsset.LibName;
                     _spawnablePrefabConfig.AssetName = PhyMatInteractLibrary.DefaultAsset.Name;

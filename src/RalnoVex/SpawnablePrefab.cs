@@ -165,7 +165,7 @@ namespace RalnoVex
         /// <summary>
         /// Health as it was in Awake, used to refill health on each despawn.
         /// </summary>
-        private float despawnSettings_breakableSettings_health;
+        private float startHealth;
 
         #endregion
 
@@ -252,7 +252,7 @@ namespace RalnoVex
 
             SSSs = new List< StickyStickStuck.SSS >();
             // Must run before any hit drains health, so the full value is what gets restored.
-            despawnSettings_breakableSettings_health = _despawnSettings._breakableSettings.Health;
+            startHealth = _despawnSettings._breakableSettings.Health;
             _spawnableEvents.AwakeEvent.Invoke();
         }
 
@@ -297,7 +297,7 @@ namespace RalnoVex
                 Rigid.angularVelocity = Vector3.zero;
             }
 
-            _despawnSettings._breakableSettings.Health = despawnSettings_breakableSettings_health;
+            _despawnSettings._breakableSettings.Health = startHealth;
 
             _spawnableEvents.OnDespawnedEvent.Invoke();
         }

@@ -14,20 +14,20 @@ namespace RalnoVex
         /// </summary>
         public void TriggerEvent(string name)
         {
-            StringAction a = null;
+            StringAction match = null;
 
             for (int i = 0; i < events.Count; i++)
             {
                 if (events[i].name == name)
                 {
-                    a = events[i];
+                    match = events[i];
                 }
             }
 
             // Entries with a null action are skipped rather than throwing.
-            if (a != null && a.action != null)
+            if (match != null && match.action != null)
             {
-                a.action.Invoke();
+                match.action.Invoke();
             }
         }
 
