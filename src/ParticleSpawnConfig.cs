@@ -27,7 +27,6 @@ public class ParticleSpawnConfig : MonoBehaviour
         {
             Vector3 contactPoint = collisionEvents[i].intersection;
             Vector3 normal = collisionEvents[i].normal;
-            Transform prefabTransform = other.transform;
 
             particleDecal.Spawn(contactPoint, Quaternion.FromToRotation(Vector3.up, -normal)).SetParent(other.transform, true);
         }

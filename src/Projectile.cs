@@ -186,9 +186,6 @@ public class Projectile : SpawnablePrefab
                     if (index == 1)
                     {
                         pos = contact.point;
-                    }
-                    if (index == 1)
-                    {
                         norm = contact.normal;
                     }
 

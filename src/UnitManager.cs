@@ -133,7 +133,7 @@ public class UnitManager : MonoBehaviour
         {
             // Turns the effect's up axis toward the hit normal, then applies the hit part's local
             // rotation on top.
-            instantiatedCgf.rotation = Quaternion.FromToRotation(instantiatedCgf.up, hitNormal) * unitPart.gameObject.transform.localRotation;
+            instantiatedCgf.rotation = Quaternion.FromToRotation(instantiatedCgf.up, hitNormal) * unitPart.transform.localRotation;
             // The spawned prefab must carry a PlayerHit component, or this throws.
             instantiatedCgf.GetComponent<PlayerHit>().SetupCgf(unitPart.unit);
         }

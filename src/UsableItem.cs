@@ -212,7 +212,7 @@ public class UsableItem : Usable
 
             _handling.Follow.UseLocalOffset = true;
 
-            _handling.Follow.PositionOffset = new Vector3(0.0f, 0.0f, 0.0f);
+            _handling.Follow.PositionOffset = Vector3.zero;
 
             _handling.Follow.VectorAlignment = true;
 
@@ -243,7 +243,7 @@ public class UsableItem : Usable
             // The handling collider becomes grabbable only while the item points at its unit's
             // body within BodyToGunAngle (20 degrees by default) and also faces the force within
             // GunToCGFAngle (30 degrees by default).
-            if (Vector3.Angle(-transform.right, _handling.Follow.TargetTransform.position - transform.transform.position) > UsableItem.Handling.BodyToGunAngle)
+            if (Vector3.Angle(-transform.right, _handling.Follow.TargetTransform.position - transform.position) > UsableItem.Handling.BodyToGunAngle)
             {
                 grab = false;
             }
@@ -252,7 +252,7 @@ public class UsableItem : Usable
             {
                 // A left hand checks against forward and a right hand against -forward, because
                 // the item is held mirrored in each hand.
-                if (Vector3.Angle(transform.forward, lastAlignToForceVector - transform.transform.position) > UsableItem.Handling.GunToCGFAngle)
+                if (Vector3.Angle(transform.forward, lastAlignToForceVector - transform.position) > UsableItem.Handling.GunToCGFAngle)
                 {
                     grab = false;
                 }
@@ -260,7 +260,7 @@ public class UsableItem : Usable
 
             else if (gameObject.layer == rightHandLayer)
             {
-                if (Vector3.Angle(-transform.forward, lastAlignToForceVector - transform.transform.position) > UsableItem.Handling.GunToCGFAngle)
+                if (Vector3.Angle(-transform.forward, lastAlignToForceVector - transform.position) > UsableItem.Handling.GunToCGFAngle)
                 {
                     grab = false;
                 }

@@ -49,7 +49,7 @@ namespace RalnoVex
             foreach (var raycast in customRaycasts)
             {
                 if (raycast.IsHitting)
-                    if (Vector3.Distance(raycast.gameObject.transform.position, raycast.RaycastHitPostion) > minDistance)
+                    if (Vector3.Distance(raycast.transform.position, raycast.RaycastHitPostion) > minDistance)
                         return false;
             }
             return true;

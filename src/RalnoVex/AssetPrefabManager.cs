@@ -68,7 +68,7 @@ namespace RalnoVex
                 SpawnablePrefab prefab = asset.Prefab.GetComponent<SpawnablePrefab>();
                 if (prefab != null)
                 {
-                    PrefabPool assetPrefabPool = new PrefabPool(asset.Prefab.gameObject.transform);
+                    PrefabPool assetPrefabPool = new PrefabPool(asset.Prefab.transform);
                     // Count sets both the preload and the cap. With FIFO on, spawning past the cap
                     // reuses the oldest live copy instead of failing.
                     assetPrefabPool.preloadAmount = asset.Count;

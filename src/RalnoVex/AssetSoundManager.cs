@@ -70,7 +70,7 @@ namespace RalnoVex
         {
             if (SoundPrefab != null)
             {
-                PrefabPool assetPrefabPool = new PrefabPool(SoundPrefab.gameObject.transform);
+                PrefabPool assetPrefabPool = new PrefabPool(SoundPrefab.transform);
                 // With FIFO limiting, the oldest playing sound is reused once MaxSounds are
                 // active.
                 assetPrefabPool.preloadAmount = MaxSounds;

@@ -196,16 +196,16 @@ namespace RalnoVex
         {
             // Spawn state is taken from where the pool placed the object, so this must run after
             // it has been positioned.
-            spawnParent = gameObject.transform.parent;
+            spawnParent = transform.parent;
             gameObject.layer = startLayer;
-            spawnPosition = gameObject.transform.position;
+            spawnPosition = transform.position;
 
             // If hydrated starts off small then atempts to hydrate you to the start scale.
             if (_spawnSettings.Hydrate)
-                gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+                transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             else
                 // Set the start scale.
-                gameObject.transform.localScale = StartScale;
+                transform.localScale = StartScale;
 
             // Set Life Timer
             if (LifeTimer != null)
