@@ -1,4 +1,4 @@
-// The start: stands in for an animation clip's events (clips are art assets, not here): while the
+// Example host: stands in for an animation clip's events (clips are art assets, not here): while the
 // Animator's bool parameter is on, the clip's event calls the method every interval seconds.
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The start: the arena scenes (build indexes 1 to 3), one per game mode: spawns, goals, the goal
+// Example host: the arena scenes (build indexes 1 to 3), one per game mode: spawns, goals, the goal
 // resource, cameras, the pause menu, the item spawner, and each arena's own set pieces (blast doors
 // and music-lit speakers in free for all, the grid map and scripted playground in teams, the waves
 // in survival).

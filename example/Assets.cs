@@ -1,4 +1,4 @@
-// The start: the project's assets (profiles, libraries, prefabs, placeholder art), made once and
+// Example host: the project's assets (profiles, libraries, prefabs, placeholder art), made once and
 // shared by every scene as assets are. EngineHost.Reset destroys assets, so they are made again then.
 using System.Collections.Generic;
 using CircularGravityForce;

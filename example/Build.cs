@@ -1,4 +1,4 @@
-// The start: helpers that build scenes and prefabs the way the editor's serialized data would hold them.
+// Example host: helpers that build scenes and prefabs the way the editor's serialized data would hold them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -155,7 +155,7 @@ public static class Build
                     if (value != null)
                         field.SetValue(target, value);
                 }
-                if (value is IList list && !(value is Array && ((Array)value).Length == 0))
+                if (value is IList list && !(value is Array array && array.Length == 0))
                 {
                     foreach (object item in list)
                         if (IsNested(item?.GetType()))

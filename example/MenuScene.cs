@@ -1,4 +1,4 @@
-// The start: the main menu scene (build index 0): its windows, buttons and their persistent
+// Example host: the main menu scene (build index 0): its windows, buttons and their persistent
 // listeners, the character selection screen and the graphics options.
 using RalnoVex;
 using TMPro;

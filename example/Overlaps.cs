@@ -1,4 +1,4 @@
-// The start: the physics engine's trigger stays. While the host says an object is inside a trigger
+// Example host: the physics engine's trigger stays. While the host says an object is inside a trigger
 // (from enter until exit), OnTriggerStay goes to both every physics step, after the scene's own
 // FixedUpdates, as the engine sends it.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The start: a console program doing the engine's part. It loads the main menu, then reads commands
+// Example host: a console program doing the engine's part. It loads the main menu, then reads commands
 // from standard input, one per line, and prints what a player would see change.
 //
 // Commands (each runs at least one frame of 0.02 s; names may be "quoted"; # starts a comment):
@@ -23,7 +23,7 @@
 // Output, one line per change: scene, window, menu, state, character, text, spawn, effect,
 // death, limb, grab, release, sound, score, winner, timescale, music, pause, loading, camera,
 // capture, cursor, lazer, lazers, track, listener, wave, switch, door, ammo, grid, toggle, antialiasing,
-// url, quit;
+// move, hand, url, quit.
 // "error ..." for a line that could not be run.
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The start: the parts every scene shares (cameras, the game manager, music, UI pieces), built as
+// Example host: the parts every scene shares (cameras, the game manager, music, UI pieces), built as
 // the scene files would hold them.
 using System.Collections.Generic;
 using Cinemachine;

@@ -1,4 +1,4 @@
-// The start: the build settings' scene list: the main menu and one arena per game mode.
+// Example host: the build settings' scene list: the main menu and one arena per game mode.
 using UnityEngine;
 
 public static class Scenes

@@ -1,4 +1,4 @@
-// The start: runs the game from text commands (one per line) and prints one short line for each
+// Example host: runs the game from text commands (one per line) and prints one short line for each
 // thing a player would see or hear change.
 using System;
 using System.Collections.Generic;
@@ -95,7 +95,7 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>
-    /// Frames until that much unscaled time has passed (as EngineHost.Advance counts them).
+    /// Frames until that much unscaled time has passed (as EngineHost.Frame counts them).
     /// </summary>
     public void Wait(float seconds)
     {

@@ -1,4 +1,4 @@
-// The start: stands in for a grid wall's animation clips (clips are art assets, not here): while
+// Example host: stands in for a grid wall's animation clips (clips are art assets, not here): while
 // the Animator's bool parameter is on, the raise clip holds the wall's door shut (the wall in
 // place); otherwise the lower clip holds it open (the wall slid away), as the clips' curves would.
 using UnityEngine;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Survival waves (job 13) and the AI opponent of the versus levels (job 14), played from the start.
+/// Survival waves and the AI opponent of the versus levels, played through the example host.
 /// </summary>
 public class AITests
 {

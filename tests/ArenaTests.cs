@@ -142,7 +142,7 @@ public class ArenaTests
         Assert.Equal(1f, glow.r, 3);
         Assert.InRange(glow.g, 0.57f, 0.62f);
 
-        // A break during the pause menu (time scale 0.05) used to slow time to 0.25 under it.
+        // A break during the pause menu (time scale 0.05) does not slow time to 0.25 under it.
         string output = Play.Run(Scenes.FreeForAll, "press 1 Select", "release 1 Select", "press 2 Select", "release 2 Select", "wait 5.5", "key Escape",
             "touch GoalResource Floor 20", "touch GoalResource Floor 20", "touch GoalResource Floor 20",
             "touch GoalResource Floor 20", "touch GoalResource Floor 20", "wait 1");

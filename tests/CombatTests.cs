@@ -6,7 +6,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs 8 to 10: grabbing and using items, projectiles and their impacts, death and respawn.
+/// Grabbing and using items, projectiles and their impacts, death and respawn.
 /// </summary>
 public class CombatTests
 {
@@ -78,7 +78,7 @@ public class CombatTests
         InOrder(output, "grab Player 1: Gun", "release Player 1: Gun");
         Assert.Null(Object.FindObjectOfType<Gun>());
 
-        // A grenade goes off once however often it is used, and no longer sticks to its user.
+        // A grenade goes off once however often it is used, and does not stick to its user.
         output = Play.Run(Scenes.Teams, spawn.Concat(GrabAndUse("Grenade", "frame 2", "release 1 \"Hand 1 Use\"", "press 1 \"Hand 1 Use\"", "frame 2", "touch Grenade Player1/Body 1")).ToArray());
         Assert.Equal((1, 1), (Count(output, "effect Explosion"), Count(output, "effect Flash")));
         Light flash = Object.FindObjectOfType<LightFlash>().lightFlash;

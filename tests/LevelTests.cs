@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Level jobs played from the start: switches and doors, the item button, the grid map and the
+/// Level pieces played through the example host: switches and doors, the item button, the grid map and the
 /// scripted playground.
 /// </summary>
 public class LevelTests

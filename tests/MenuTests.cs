@@ -9,7 +9,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The main menu jobs played from the start: windows and Back, mode and level selection,
+/// The main menu played through the example host: windows and Back, mode and level selection,
 /// character selection, graphics options, and delete data / quit / zombie mode.
 /// </summary>
 public class MenuTests

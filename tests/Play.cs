@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Plays input lines from the start (example/) in a fresh engine and returns what it printed.
+/// Plays input lines through the example host (example/) in a fresh engine and returns what it printed.
 /// </summary>
 public static class Play
 {

@@ -11,7 +11,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Jobs 18-21: music, sound effects, gameplay cameras, the capture camera and screenshots.
+/// Music, sound effects, gameplay cameras, the capture camera and screenshots.
 /// </summary>
 public class SoundCameraTests
 {
