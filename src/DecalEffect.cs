@@ -98,15 +98,15 @@ public class DecalEffect : SpawnablePrefab
     {
         base.OnSpawned();
         transform.localScale = Vector3.zero;
-        setParent = false;
+        parentSet = false;
     }
 
-    bool setParent;
+    bool parentSet;
     public override void Update()
     {
         base.Update();
 
-        if(!setParent)
+        if(!parentSet)
         {
             // Attaches three levels above the spawning config. The parent's scale is then divided
             // out so the decal keeps its authored size, e.g. authored 1 under a parent of 2
@@ -127,7 +127,7 @@ public class DecalEffect : SpawnablePrefab
             }
 
             transform.localScale = Vector3.one;
-            setParent = true;
+            parentSet = true;
         }
     }
 }

@@ -15,13 +15,13 @@ public class DisableLazers : MonoBehaviour
         {
             noLazers = value;
             // Lazers are found anew on each toggle, so ones spawned later are included.
-            Lazer[] _Lazers = FindObjectsOfType<Lazer>();
-            for (int i = 0; i < _Lazers.Length; i++)
+            Lazer[] lazers = FindObjectsOfType<Lazer>();
+            for (int i = 0; i < lazers.Length; i++)
             {
-                _Lazers[i].target.GetComponent<LineRenderer>().enabled = !noLazers;
-                for(int x = 0; x < _Lazers[i].target.childCount; x++)
+                lazers[i].target.GetComponent<LineRenderer>().enabled = !noLazers;
+                for(int x = 0; x < lazers[i].target.childCount; x++)
                 {
-                    _Lazers[i].target.GetChild(x).gameObject.SetActive(!noLazers);
+                    lazers[i].target.GetChild(x).gameObject.SetActive(!noLazers);
                 }
                 
             }

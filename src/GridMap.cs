@@ -67,21 +67,21 @@ public class GridMap : MonoBehaviour
 
     public void ConstructMap()
     {
-        GetRandomIndex();
+        PickRandomIndex();
         // Both coroutines start together; clearing steps every 5 ms and loading every 10 ms, so
         // clearing runs ahead of loading.
         StartCoroutine(CleanGridSync());
         StartCoroutine(LoadCustomGridSync(lastIndex));
     }
 
-    private void GetRandomIndex()
+    private void PickRandomIndex()
     {
         // Rerolls until it differs from the last pick when there is a choice; with one layout it
         // repeats, and with none it returns 0 and loading fails on the index.
         int newValue = Random.Range(0, customGrids.Length);
         if(newValue == lastIndex && customGrids.Length > 1)
         {
-            GetRandomIndex();
+            PickRandomIndex();
             return;
         }
         lastIndex = newValue;
